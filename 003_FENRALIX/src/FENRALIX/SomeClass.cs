@@ -1,0 +1,15 @@
+using System.Windows.Forms;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+
+
+namespace FENRALIX {
+    class SomeClass : Control {
+
+
+        public int dummy () {
+            int value = 1;
+            return value;
+        }
+    }
+}

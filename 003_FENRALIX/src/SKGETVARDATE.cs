@@ -1,0 +1,14 @@
+public enum SKGETVARDATE : int
+{
+    SK_VAR_LAST_TIME_UTC = 11,
+    SK_VAR_LAST_DATE_UTC = 10,
+    SK_VAR_UDEF_DATE_5 = 9,
+    SK_VAR_UDEF_DATE_4 = 8,
+    SK_VAR_UDEF_DATE_3 = 7,
+    SK_VAR_UDEF_DATE_2 = 6,
+    SK_VAR_UDEF_DATE_1 = 5,
+    SK_VAR_LAST_TIME = 4,
+    SK_VAR_LAST_DATE = 3,
+    SK_VAR_EXP_DATE_HARD = 2,
+    SK_VAR_EXP_DATE_SOFT = 1,
+}

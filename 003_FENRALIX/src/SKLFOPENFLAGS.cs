@@ -1,0 +1,9 @@
+public enum SKLFOPENFLAGS : int
+{
+    LFOPEN_NOCACHE = 32,
+    CREATE_MISSING = 8,
+    CREATE_SYSTEM = 4,
+    CREATE_HIDDEN = 2,
+    CREATE_RDONLY = 1,
+    CREATE_NORMAL = 0,
+}

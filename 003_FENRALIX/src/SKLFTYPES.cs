@@ -1,0 +1,5 @@
+public enum SKLFTYPES : int
+{
+    REGISTRY = 2,
+    FILE = 1,
+}

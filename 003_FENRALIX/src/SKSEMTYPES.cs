@@ -1,0 +1,5 @@
+public enum SKSEMTYPES : int
+{
+    SEMTCPIP = 1,
+    SEMFILE = 0,
+}
