@@ -2,7 +2,6 @@ using System;
 using OpenTK;
 using OpenTK.Graphics.ES20;
 using IxlaRel.OpenGL.UI.Automation;
-using IxlaRel.OpenGL.Resources;
 
 namespace IxlaRel.OpenGL.UI.Controls
 {

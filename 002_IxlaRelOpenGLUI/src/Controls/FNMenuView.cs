@@ -1,5 +1,4 @@
 using IxlaRel.OpenGL.UI.Automation;
-using IxlaRel.OpenGL.Resources;
 
 namespace IxlaRel.OpenGL.UI.Controls
 {

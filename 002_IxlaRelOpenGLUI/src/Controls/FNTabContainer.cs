@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using OpenTK.Graphics.OpenGL;
-using IxlaRel.OpenGL.UI.Shapes;
 using IxlaRel.OpenGL.Res;
 
 

@@ -8,8 +8,6 @@
  * rect counts.
  */
 using System;
-using IxlaRel.OpenGL.Shaders;
-using IxlaRel.OpenGL.Renderables;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
 using System.Collections.Generic;

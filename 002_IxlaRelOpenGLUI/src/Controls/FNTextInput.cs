@@ -18,7 +18,6 @@ using System.Xml.Serialization;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
 using IxlaRel.OpenGL.UI.Automation;
-using IxlaRel.OpenGL.Resources;
 
 namespace IxlaRel.OpenGL.UI.Controls
 {

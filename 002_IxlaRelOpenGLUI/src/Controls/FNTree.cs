@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using IxlaRel.OpenGL.UI.Controls;
 using IxlaRel.OpenGL.UI.Automation;
-using IxlaRel.OpenGL.UI.Enums;
-using IxlaRel.OpenGL.Input.iOS;
 using IxlaRel.OpenGL.Res;
 
 namespace IxlaRel.OpenGL.UI.Controls

@@ -1,5 +1,4 @@
 using IxlaRel.OpenGL.UI.Controls;
-using IxlaRel.OpenGL.UI.Enums;
 using IxlaRel.OpenGL.UI.Automation;
 
 namespace IxlaRel.OpenGL.UI.Controls

@@ -1,7 +1,6 @@
 using OpenTK;
 using OpenTK.Graphics.ES20;
 using IxlaRel.OpenGL.UI.Controls;
-using IxlaRel.OpenGL.Resources;
 
 namespace IxlaRel.OpenGL.UI.Controls
 {

@@ -1,5 +1,4 @@
 using System.Drawing;
-using IxlaRel.OpenGL.Resources;
 using IxlaRel.OpenGL.UI.Controls;
 
 namespace IxlaRel.OpenGL.UI.Settings

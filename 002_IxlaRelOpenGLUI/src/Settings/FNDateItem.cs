@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Globalization;
-using IxlaRel.OpenGL.Resources;
 using IxlaRel.OpenGL.UI.Controls;
 
 namespace IxlaRel.OpenGL.UI.Settings

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using IxlaRel.OpenGL.Resources;
 using IxlaRel.OpenGL.UI.Controls;
 
 namespace IxlaRel.OpenGL.UI.Settings

@@ -1,4 +1,3 @@
-using IxlaRel.OpenGL.FNPresentation;
 using System.Drawing;
 
 namespace IxlaRel.OpenGL.UI.Settings

@@ -1,4 +1,3 @@
-using IxlaRel.OpenGL.FNPresentation;
 using IxlaRel.OpenGL.UI.Controls;
 using System;
 using System.Drawing;

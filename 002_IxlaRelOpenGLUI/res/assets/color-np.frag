@@ -1,0 +1,5 @@
+varying vec4 fragColor;
+void main()
+{
+	gl_FragColor = fragColor;
+}
