@@ -21,11 +21,11 @@ namespace IxlaRel.OpenGL.Res
 		/// <summary>
 		/// Copies the bitmap's current frame, so later frame changes leave this copy alone.
 		/// </summary>
-		public FNBitmap(Bitmap bmp) : this(new Bitmap(bmp), null, false)
+		public FNBitmap(Bitmap bmp) : this(new Bitmap(bmp), null)
 		{
 		}
 
-		public FNBitmap(Size size) : this(new Bitmap(size.Width, size.Height, PixelFormat.Format32bppArgb), null, false)
+		public FNBitmap(Size size) : this(new Bitmap(size.Width, size.Height, PixelFormat.Format32bppArgb), null)
 		{
 		}
 
@@ -40,7 +40,7 @@ namespace IxlaRel.OpenGL.Res
 		/// <summary>
 		/// Keeps the bitmap itself (the loader's decoded resource, which may hold several frames).
 		/// </summary>
-		internal FNBitmap(Bitmap bmp, string name, bool keep)
+		internal FNBitmap(Bitmap bmp, string name)
 		{
 			bitmap = bmp;
 			this.name = name ?? "FNBitmap#" + Interlocked.Increment(ref nextId);

@@ -55,7 +55,7 @@ namespace IxlaRel.OpenGL.Res
 						return null;
 					}
 					// the stream stays open for the bitmap's lifetime
-					image = new FNBitmap(new Bitmap(new MemoryStream(data)), key, true);
+					image = new FNBitmap(new Bitmap(new MemoryStream(data)), key);
 					images[key] = image;
 				}
 				return image;
