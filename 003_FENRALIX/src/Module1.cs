@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using System.Security;
 
@@ -65,8 +66,8 @@ internal class Module1
     [DllImport("USER32.dll")]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void* LoadImageA(
-        HINSTANCE__* p0,
-        sbyte* p1,
+        IntPtr p0,
+        IntPtr p1,
         uint p2,
         int p3,
         int p4,
@@ -80,8 +81,8 @@ internal class Module1
         sbyte* p1,
         sbyte* p2,
         int p3,
-        int* p4,
-        int* p5
+        IntPtr p4,
+        IntPtr p5
     );
 
     [DllImport("msvcrt.dll")]
@@ -134,7 +135,7 @@ internal class Module1
     public unsafe static extern int pp_copyget(
         int p0,
         int p1,
-        int* p2
+        IntPtr p2
     );
 
     [DllImport("SDKWINK.dll")]
@@ -158,15 +159,15 @@ internal class Module1
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern int pp_daysleft(
         int p0,
-        int* p1
+        IntPtr p1
     );
 
     [DllImport("SDKWINK.dll")]
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern void pp_npdate(
-        int* p0,
-        int* p1,
-        int* p2,
+        IntPtr p0,
+        IntPtr p1,
+        IntPtr p2,
         int p3
     );
 
@@ -265,7 +266,7 @@ internal class Module1
         int p1,
         sbyte* p2,
         sbyte* p3,
-        int* p4
+        IntPtr p4
     );
 
     [DllImport("SDKWINK.dll")]
@@ -275,7 +276,7 @@ internal class Module1
         int p1,
         sbyte* p2,
         sbyte* p3,
-        int* p4
+        IntPtr p4
     );
 
     [DllImport("SDKWINK.dll")]
@@ -285,7 +286,7 @@ internal class Module1
         int p1,
         sbyte* p2,
         sbyte* p3,
-        int* p4
+        IntPtr p4
     );
 
     [DllImport("SDKWINK.dll")]
@@ -306,7 +307,7 @@ internal class Module1
         int p0,
         sbyte* p1,
         sbyte* p2,
-        int* p3
+        IntPtr p3
     );
 
     [DllImport("SDKWINK.dll")]
@@ -320,8 +321,8 @@ internal class Module1
         int p5,
         int p6,
         int p7,
-        int* p8,
-        int* p9
+        IntPtr p8,
+        IntPtr p9
     );
 
     [DllImport("SDKWINK.dll")]
@@ -425,7 +426,7 @@ internal class Module1
     public unsafe static extern int pp_getvarnum(
         int p0,
         int p1,
-        int* p2
+        IntPtr p2
     );
 
     [DllImport("SDKWINK.dll")]
@@ -433,9 +434,9 @@ internal class Module1
     public unsafe static extern int pp_getvardate(
         int p0,
         int p1,
-        int* p2,
-        int* p3,
-        int* p4
+        IntPtr p2,
+        IntPtr p3,
+        IntPtr p4
     );
 
     [DllImport("SDKWINK.dll")]
@@ -461,7 +462,7 @@ internal class Module1
         int p1,
         int p2,
         sbyte* p3,
-        int* p4
+        IntPtr p4
     );
 
     [DllImport("SDKWINK.dll")]
@@ -469,8 +470,8 @@ internal class Module1
     public unsafe static extern int pp_eztrial1(
         sbyte* p0,
         sbyte* p1,
-        int* p2,
-        int* p3
+        IntPtr p2,
+        IntPtr p3
     );
 
     [DllImport("SDKWINK.dll")]
@@ -485,7 +486,7 @@ internal class Module1
     [SuppressUnmanagedCodeSecurity]
     public unsafe static extern int pp_eztrial1test(
         int p0,
-        int* p1
+        IntPtr p1
     );
 
     [DllImport("KERNEL32.dll")]

@@ -1,5 +1,6 @@
 public enum SKGETVARDATE : int
 {
+    SK_USERDATEBASE = 5,
     SK_VAR_LAST_TIME_UTC = 11,
     SK_VAR_LAST_DATE_UTC = 10,
     SK_VAR_UDEF_DATE_5 = 9,

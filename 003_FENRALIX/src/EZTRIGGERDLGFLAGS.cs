@@ -1,0 +1,4 @@
+public enum EZTRIGGERDLGFLAGS : int
+{
+    EZTRIG_USEDLG = 1,
+}

@@ -1,0 +1,4 @@
+public enum PERROR : int
+{
+    PE_SUCCESSSENDINFO = 69,
+}

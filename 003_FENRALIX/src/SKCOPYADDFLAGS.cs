@@ -1,0 +1,4 @@
+public enum SKCOPYADDFLAGS : int
+{
+    PP_FORCESLOTNUM = 1,
+}

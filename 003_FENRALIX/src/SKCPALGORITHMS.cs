@@ -1,0 +1,5 @@
+public enum SKCPALGORITHMS : int
+{
+    CP_IGNORETEST1 = 1073741824,
+    CP_RANDNUM = 1,
+}

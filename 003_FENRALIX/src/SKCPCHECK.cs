@@ -1,0 +1,5 @@
+public enum SKCPCHECK : int
+{
+    CPC_SKIPCOMPNO = 1,
+    CP_NOFLAGS = 0,
+}

@@ -1,0 +1,4 @@
+public enum SKCPMETHODFLAGS : int
+{
+    CMETHODF_IGNORECOMPNO = 4096,
+}

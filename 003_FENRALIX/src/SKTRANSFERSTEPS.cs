@@ -1,0 +1,5 @@
+public enum SKTRANSFERSTEPS : int
+{
+    TS_SETCPKEY = 2,
+    TS_GETLFHANDLE = 1,
+}
