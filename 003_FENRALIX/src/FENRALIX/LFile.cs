@@ -936,6 +936,12 @@ namespace FENRALIX
         [Browsable(false)]
         public string ExpireMode
         {
+            get
+            {
+                sbyte* cValue = stackalloc sbyte[256];
+                CheckError(GetVar(9, cValue));
+                return new string(cValue);
+            }
             set
             {
                 if (value.Length > 0)
@@ -1669,7 +1675,7 @@ namespace FENRALIX
 
                 Marshal.WriteInt32(lpHandle, 0);
                 Marshal.WriteInt32(lpError, 0);
-                nReturn = PPPCore.pp_eztrial2((UInt16)hwnd, cFileName, cPassword, Flags, lpError, lpHandle);
+                nReturn = PPPCore.pp_eztrial2(hwnd, cFileName, cPassword, Flags, lpError, lpHandle);
 
                 if (nReturn != 1)
                 {
@@ -1766,7 +1772,7 @@ namespace FENRALIX
                 int nMonth = 0;
                 int nYear = 0;
 
-                StringToDate(pDate, m_dateFormat, ref nDay, ref nMonth, ref nYear);
+                StringToDate(pDate, m_dateFormat, ref nYear, ref nMonth, ref nDay);
 
                 Marshal.WriteInt32(lpDay, nDay);
                 Marshal.WriteInt32(lpMonth, nMonth);
@@ -1774,8 +1780,9 @@ namespace FENRALIX
 
                 PPPCore.pp_npdate(lpMonth, lpYear, lpDay, dop);
 
-                CheckError(GetFormattedDate(Marshal.ReadInt32(lpDay), Marshal.ReadInt32(lpMonth), Marshal.ReadInt32(lpYear), pDate));
-                sReturn = new string(pDate);
+                sbyte* pNext = stackalloc sbyte[FORMAT_SIZE];
+                CheckError(GetFormattedDate(Marshal.ReadInt32(lpDay), Marshal.ReadInt32(lpMonth), Marshal.ReadInt32(lpYear), pNext));
+                sReturn = new string(pNext);
 
                 Core.delete(lpDay.ToPointer());
                 Core.delete(lpMonth.ToPointer());
@@ -1972,7 +1979,7 @@ namespace FENRALIX
                 IntPtr lpPassword = Marshal.StringToHGlobalAnsi(m_password);
                 sbyte* pPassword = (sbyte*)lpPassword.ToPointer();
 
-                if (m_cpAlgorithm == (int)SKCPALGORITHMS.CP_IGNORETEST1)
+                if ((m_cpAlgorithm & (int)SKCPALGORITHMS.CP_IGNORETEST1) != 0)
                     nId = -1;
                 else
                     nId = CPCompNo;
@@ -2226,7 +2233,7 @@ namespace FENRALIX
                 nOldID = GetLicensedComputer(slot);
                 CheckError(PPPCore.pp_copydelete(m_handle, nOldID));
             }
-            CheckError(PPPCore.pp_copyadd(m_handle, (int)SKCOPYADDFLAGS.PP_FORCESLOTNUM, ID));
+            CheckError(PPPCore.pp_copyadd(m_handle, nFlags, ID));
         }
 
         public void SetUserDate(int field, string date)
@@ -2291,10 +2298,10 @@ namespace FENRALIX
                 // turn off execution timing
                 pExecTimer.Enabled = false;
                 Core.bb = 0;
+                m_execTimerExpired = 1;
                 raise_TimerExpired();
                 if (m_bEnabled)
                     raise_StatusChanged(m_startup);
-                raise_StatusChanged(m_startup);
             }
         }
 
@@ -2418,7 +2425,7 @@ namespace FENRALIX
                     // Check if m_statusInit timer has been set
                     if (this.pStatusTimer != null)
                     {
-                        if (m_execTime != 0)
+                        if (this.pExecTimer != null)
                             this.pExecTimer.Elapsed -= new System.Timers.ElapsedEventHandler(this.OnExecTimeEvent);
                         if (m_statusChkInterval != 0)
                             this.pStatusTimer.Elapsed -= new System.Timers.ElapsedEventHandler(this.OnStatusTimeEvent);
