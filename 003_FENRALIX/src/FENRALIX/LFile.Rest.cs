@@ -76,7 +76,7 @@ namespace FENRALIX
             }
         }
 
-        // Splits a date string by the date format into year, month and day (0 for an empty part, -1 for an invalid one)
+        // Splits a date string by the date format into year, month and day (0 for a zero part as in "0/0/0", -1 for an empty or invalid one)
         private void StringToDate(sbyte* date, sbyte* format, ref int year, ref int month, ref int day)
         {
             int nYearPos = 0;
