@@ -324,6 +324,9 @@ namespace FENRALIX
         private int GetVar(int field, IntPtr lpMonth_Hours, IntPtr lpDay_Minutes, IntPtr lpYear_Secs)
         {
             int nReturn;
+            Marshal.WriteInt32(lpMonth_Hours, 0);
+            Marshal.WriteInt32(lpDay_Minutes, 0);
+            Marshal.WriteInt32(lpYear_Secs, 0);
             if (m_fileName == "" && m_handle == 0)
                 nReturn = 1;
             else
@@ -342,6 +345,7 @@ namespace FENRALIX
         private int GetVar(int field, IntPtr value)
         {
             int nReturn;
+            Marshal.WriteInt32(value, 0);
             if (m_fileName == "" && m_handle == 0)
                 nReturn = 1;
             else
