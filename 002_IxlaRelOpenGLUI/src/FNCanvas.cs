@@ -1942,7 +1942,7 @@ namespace IxlaRel.OpenGL.UI
 		{
 			if (Enabled && DrawingEnabled)
 			{
-				uiThreadDispatcher.Invoke(drawTimerHandler, DispatcherPriority.Send, null);
+				Invoke(drawTimerHandler);
 			}
 		}
 
@@ -2687,7 +2687,7 @@ namespace IxlaRel.OpenGL.UI
 			}
 		}
 
-		protected override void OnKeyPress(KeyPressEventArgs e)
+		protected override void OnKeyPress(System.Windows.Forms.KeyPressEventArgs e)
 		{
 			base.OnKeyPress(e);
 
@@ -2926,7 +2926,7 @@ namespace IxlaRel.OpenGL.UI
 							recognizer.CurrDistance = (int)gestureInfo.ullArguments;
 							recognizer.PreviousLocation = recognizer.CurrentLocation;
 							recognizer.CurrentLocation = PointToClient(location);
-							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Changed;
+							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Moved;
 							recognizer.FireRecognized();
 							recognizer.PreviousDistance = recognizer.CurrDistance;
 						}
@@ -2983,7 +2983,7 @@ namespace IxlaRel.OpenGL.UI
 							Point location = new Point((int)gestureInfo.ptsLocation.x, (int)gestureInfo.ptsLocation.y);
 							recognizer.PreviousLocation = recognizer.CurrentLocation;
 							recognizer.CurrentLocation = PointToClient(location);
-							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Changed;
+							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Moved;
 							recognizer.FireRecognized();
 						}
 						if (gestureInfo.dwFlags == GF_END)
@@ -3039,7 +3039,7 @@ namespace IxlaRel.OpenGL.UI
 							Point location = new Point((int)gestureInfo.ptsLocation.x, (int)gestureInfo.ptsLocation.y);
 							recognizer.PreviousLocation = recognizer.CurrentLocation;
 							recognizer.CurrentLocation = PointToClient(location);
-							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Changed;
+							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Moved;
 							recognizer.FireRecognized();
 						}
 						if (gestureInfo.dwFlags == GF_END)

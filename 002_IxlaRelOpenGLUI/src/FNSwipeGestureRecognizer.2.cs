@@ -3,19 +3,11 @@ using IxlaRel.OpenGL.UI.Controls;
 
 namespace IxlaRel.OpenGL.UI
 {
-	public class FNSwipeGestureRecognizer : FNGestureRecognizer
+	public partial class FNSwipeGestureRecognizer
 	{
 		// ---------- object variables ----------
 
-		private FNSwipeDirection direction;
-
-		// ---------- constructors ----------
-
-		public FNSwipeGestureRecognizer(FNControl control, EventHandler gestureHandler) :
-			base(control, gestureHandler)
-		{
-			direction = FNSwipeDirection.Left;
-		}
+		private FNSwipeDirection direction = FNSwipeDirection.Left;
 
 		// ---------- object properties ----------
 

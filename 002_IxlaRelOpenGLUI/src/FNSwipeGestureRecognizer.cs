@@ -17,7 +17,7 @@ namespace IxlaRel.OpenGL.UI
 	//	FNSwipeGestureRecognizer Class - A recognizer for the three finger swipe gesture.
 	//	=========================
 	
-	public class FNSwipeGestureRecognizer : FNPanGestureRecognizer
+	public partial class FNSwipeGestureRecognizer : FNPanGestureRecognizer
 	{
 		//	Public constructors/finalizers
 

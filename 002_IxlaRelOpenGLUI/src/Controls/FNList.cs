@@ -387,9 +387,9 @@ namespace IxlaRel.OpenGL.UI.Controls
 
         public void HandlePan(object sender, EventArgs e)
         {
-            // The Began update moves nothing. Later updates turn the vertical pixel movement into
+            // The Started update moves nothing. Later updates turn the vertical pixel movement into
             // a fraction of the content height, so a drag down moves toward the top.
-            if (panRecognizer.State != FNGestureRecognizerState.Began)
+            if (panRecognizer.State != FNGestureState.Started)
             {
                 float y = panRecognizer.CurrentLocation.Y - panRecognizer.PreviousLocation.Y;
                 scrollBar.Position -= y / contentSize.Height;

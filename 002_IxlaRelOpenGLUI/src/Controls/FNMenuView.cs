@@ -4,11 +4,6 @@ using IxlaRel.OpenGL.Resources;
 namespace IxlaRel.OpenGL.UI.Controls
 {
 	/// <summary>
-	/// Tab event handler.
-	/// </summary>
-	public delegate void FNTabEventHandler(object sender, FNTabEventArgs e);
-
-	/// <summary>
 	/// Positioning of the menu items within the menu.
 	/// </summary>
 	public enum FNMenuDirection

@@ -197,7 +197,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 			// if we don't get any buttons, create an OK button
 
 			if (buttons == null || buttons.Length == 0)
-				buttons = new FNButton[] { FNUtils.CreateOkButton(canvas, "okButton") };
+				buttons = new FNButton[] { FNUtils.CreateOkButton(canvas, "okButton", null) };
 
 			// if we only have one button it handles both the Enter and Escape keys
 

@@ -10,18 +10,6 @@ using Matrix = OpenTK.Matrix4;
 namespace IxlaRel.OpenGL.UI.Controls
 {
 	/// <summary>
-	/// Popup arrow positions.
-	/// </summary>
-	public enum FNPopupArrowType
-	{
-		None,
-		Left,
-		Right,
-		Top,
-		Bottom
-	}
-
-	/// <summary>
 	/// Popup arrows give a pointed edge to popups.
 	/// </summary>
 	public class FNPopupArrow : FNControl

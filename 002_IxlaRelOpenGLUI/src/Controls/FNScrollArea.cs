@@ -27,7 +27,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 
 		// init
 
-		public FNScrollArea(FNCanvas canvas, string name, Rectangle frame, Color backgroundColor) : base(canvas, name, frame, depth: 0, backgroundColor: backgroundColor)
+		public FNScrollArea(FNCanvas canvas, string name, Rectangle frame, Color backgroundColor) : base(canvas, name, frame, cornerRadius: 0, backgroundColor: backgroundColor)
 		{
 			InputTypes = FNInputType.Key | FNInputType.Tab;
 
@@ -191,7 +191,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 
 		public override void HandleKeyInput(FNKeyInput input)
 		{
-			if (handleMovementKeys && input.Modifiers == FNModifierKeys.None)
+			if (handleMovementKeys && input.Modifiers == FNKeyModifiers.None)
 			{
 				switch (input.Key)
 				{

@@ -8,15 +8,6 @@ using System.Windows.Automation;
 namespace IxlaRel.OpenGL.UI.Controls
 {
 
-	// FNScrollBarVisibility enum
-
-	public enum FNScrollBarVisibility
-	{
-		Never,			// never show the scroll bar
-		IfNecessary,	// show the scroll bar only if necessary
-		Always			// always show the scroll bar
-	}
-
 	// FNScrollBar class
 
 	public class FNScrollBar : FNSlider

@@ -396,7 +396,7 @@ namespace IxlaRel.OpenGL.UI.Controls
         private Point GetTitleLabelLocation(Rectangle titleLabelFrame, FNLabel titleLabel, string title)
         {
             // get the font that will just fit inside the title label frame
-            titleLabel.Font = FNUtils.GetTitleFont(canvas, ref title, FNFont.DefaultTitleFontSize, titleLabelFrame.Size);
+            titleLabel.Font = FNUtils.GetTitleFont(canvas, ref title, FNFont.DefaultTitleFontSize, titleLabelFrame.Size, 0);
             titleLabel.Text = title;
             titleLabel.Refresh();
 

@@ -131,7 +131,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 			Tapped += HandleTapped;
 
 			// set up the pan gesture recognizer
-			new FNPanGestureRecognizer(this);
+			new FNPanGestureRecognizer(this, null);
 
 			// set up for automation
 			CleanupAutomationObjects();
