@@ -1942,7 +1942,14 @@ namespace IxlaRel.OpenGL.UI
 		{
 			if (Enabled && DrawingEnabled)
 			{
-				Invoke(drawTimerHandler);
+				try
+				{
+					Invoke(drawTimerHandler);
+				}
+				catch (InvalidOperationException) when (IsDisposed || !IsHandleCreated)
+				{
+					// the window went away while the tick was on its way: nothing to draw
+				}
 			}
 		}
 
