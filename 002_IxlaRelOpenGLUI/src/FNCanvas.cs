@@ -1346,6 +1346,7 @@ namespace IxlaRel.OpenGL.UI
 
 		protected override void Dispose(bool disposing)
 		{
+			drawTimer.Stop();
 			if (disposing && rootControl != null)
 			{
 				rootControl.Dispose();
@@ -1942,13 +1943,19 @@ namespace IxlaRel.OpenGL.UI
 		{
 			if (Enabled && DrawingEnabled)
 			{
+				// a tick still on its way when the canvas goes away draws nothing
 				try
 				{
-					Invoke(drawTimerHandler);
+					Invoke((MethodInvoker)delegate
+					{
+						if (!IsDisposed)
+						{
+							drawTimerHandler();
+						}
+					});
 				}
 				catch (InvalidOperationException) when (IsDisposed || !IsHandleCreated)
 				{
-					// the window went away while the tick was on its way: nothing to draw
 				}
 			}
 		}
