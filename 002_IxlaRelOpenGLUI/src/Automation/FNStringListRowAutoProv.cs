@@ -39,7 +39,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 		{
 			get
 			{
-				FNList list = listRow.Parent?.Parent as FNList;
+				FNList list = listRow.Parent.Parent as FNList;
 				return (list.SelectedRowControl == listRow);
 			}
 		}
@@ -48,7 +48,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 		{
 			get
 			{
-				return listRow.Parent?.Parent?.AutomationProvider as FNListAutoProv;
+				return listRow.Parent.Parent.AutomationProvider as FNListAutoProv;
 			}
 		}
 
