@@ -1346,6 +1346,7 @@ namespace IxlaRel.OpenGL.UI
 
 		protected override void Dispose(bool disposing)
 		{
+			drawTimer.Stop();
 			if (disposing && rootControl != null)
 			{
 				rootControl.Dispose();
@@ -1942,7 +1943,20 @@ namespace IxlaRel.OpenGL.UI
 		{
 			if (Enabled && DrawingEnabled)
 			{
-				uiThreadDispatcher.Invoke(drawTimerHandler, DispatcherPriority.Send, null);
+				// a tick still on its way when the canvas goes away draws nothing
+				try
+				{
+					Invoke((MethodInvoker)delegate
+					{
+						if (!IsDisposed)
+						{
+							drawTimerHandler();
+						}
+					});
+				}
+				catch (InvalidOperationException) when (IsDisposed || !IsHandleCreated)
+				{
+				}
 			}
 		}
 
@@ -2687,7 +2701,7 @@ namespace IxlaRel.OpenGL.UI
 			}
 		}
 
-		protected override void OnKeyPress(KeyPressEventArgs e)
+		protected override void OnKeyPress(System.Windows.Forms.KeyPressEventArgs e)
 		{
 			base.OnKeyPress(e);
 
@@ -2926,7 +2940,7 @@ namespace IxlaRel.OpenGL.UI
 							recognizer.CurrDistance = (int)gestureInfo.ullArguments;
 							recognizer.PreviousLocation = recognizer.CurrentLocation;
 							recognizer.CurrentLocation = PointToClient(location);
-							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Changed;
+							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Moved;
 							recognizer.FireRecognized();
 							recognizer.PreviousDistance = recognizer.CurrDistance;
 						}
@@ -2983,7 +2997,7 @@ namespace IxlaRel.OpenGL.UI
 							Point location = new Point((int)gestureInfo.ptsLocation.x, (int)gestureInfo.ptsLocation.y);
 							recognizer.PreviousLocation = recognizer.CurrentLocation;
 							recognizer.CurrentLocation = PointToClient(location);
-							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Changed;
+							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Moved;
 							recognizer.FireRecognized();
 						}
 						if (gestureInfo.dwFlags == GF_END)
@@ -3039,7 +3053,7 @@ namespace IxlaRel.OpenGL.UI
 							Point location = new Point((int)gestureInfo.ptsLocation.x, (int)gestureInfo.ptsLocation.y);
 							recognizer.PreviousLocation = recognizer.CurrentLocation;
 							recognizer.CurrentLocation = PointToClient(location);
-							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Changed;
+							recognizer.State = gestureInfo.dwFlags == GF_END ? FNGestureState.Ended : FNGestureState.Moved;
 							recognizer.FireRecognized();
 						}
 						if (gestureInfo.dwFlags == GF_END)

@@ -3,11 +3,6 @@ using IxlaRel.OpenGL.UI.Automation;
 namespace IxlaRel.OpenGL.UI.Controls
 {
 	/// <summary>
-	/// Tab event handler.
-	/// </summary>
-	public delegate void FNTabEventHandler(object sender, FNTabEventArgs e);
-
-	/// <summary>
 	/// Positioning of the menu items within the menu.
 	/// </summary>
 	public enum FNMenuDirection
