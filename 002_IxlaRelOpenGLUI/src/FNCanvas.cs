@@ -1379,6 +1379,8 @@ namespace IxlaRel.OpenGL.UI
 			FNLogger.Debug("Loader: " + loader.DpiName + "," + loader.DPI + "," + loader.Scale);
 
 			initFlags |= FNInitFlags.Loaded;
+
+			Initialize();
 		}
 
 		protected override void OnSizeChanged(EventArgs e)
