@@ -98,10 +98,12 @@ namespace Tests.IxlaRelOpenGLUI
 			Edit(c => new FNIntInput(c, "int") { Text = "" }, (c, t) =>
 			{
 				CanvasFixture.Tap(c, t);
-				Type(c, "-1a-2");
-				Assert.Equal(-12, t.Value);
+				Type(c, "1a-2");
+				Key(c, FNKeyCode.Home);
+				Type(c, "-");
 				Key(c, FNKeyCode.Home);
 				Type(c, "3-");
+				Assert.Equal(-12, t.Value);
 				Assert.Equal("-12", t.Text);
 				t.Text = "99999999999";
 				Assert.Equal(0, t.Value);

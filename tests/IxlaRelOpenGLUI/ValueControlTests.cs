@@ -1,7 +1,4 @@
-using System;
 using System.Drawing;
-using System.Reflection;
-using System.Windows.Forms;
 using IxlaRel.OpenGL.UI;
 using IxlaRel.OpenGL.UI.Controls;
 using Xunit;
@@ -59,7 +56,40 @@ namespace Tests.IxlaRelOpenGLUI
 				Assert.False(group.Buttons[0].Selected);
 			});
 		}
-			static void Drag(FNCanvas c, FNControl control, Point from, Point to)
+			[Fact]
+		public void KeysKeepSwitchesInRangeAndADisabledControlIgnoresTaps()
+		{
+			fixture.With(c => new FNSwitch(c, "switch", "On", "Off"), (c, s) =>
+			{
+				int changes = 0;
+				s.ValueChanged += (o, e) => changes++;
+				s.HasFocus = true;
+				Key(c, FNKeyCode.Left);
+				Key(c, FNKeyCode.Right);
+				Key(c, FNKeyCode.Right);
+				Assert.True(s.On);
+				Assert.Equal(1, changes);
+				Key(c, FNKeyCode.Enter);
+				Assert.False(s.On);
+			});
+			fixture.With(c => new FNMultiSwitch(c, "multi", new[] { "A", "B" }), (c, m) =>
+			{
+				m.HasFocus = true;
+				Key(c, FNKeyCode.Left);
+				Assert.Equal(0, m.Index);
+				Key(c, FNKeyCode.Right);
+				Key(c, FNKeyCode.Right);
+				Assert.Equal(1, m.Index);
+				c.FocusControl = null;
+			});
+			fixture.With(c => new FNCheckbox(c, "check", "C") { Enabled = false }, (c, b) =>
+			{
+				CanvasFixture.Tap(c, b);
+				Assert.False(b.Checked);
+			});
+		}
+
+		static void Drag(FNCanvas c, FNControl control, Point from, Point to)
 		{
 			Point p = c.CanvasLocation(control);
 			c.HandleTouchInput(new FNTouchInput(FNInputAction.Down, new Point(p.X + from.X, p.Y + from.Y)));
