@@ -1236,6 +1236,8 @@ namespace IxlaRel.OpenGL.UI.Controls
 								selEnd = caret;
 								FireSelectionChanged();
 							}
+							else
+								ClearSelected();
 							selChanged = true;
 							input.Handled = true;
 						}
