@@ -77,6 +77,10 @@ namespace Tests.IxlaRelOpenGLUI
 				Type(c, "\x16");	// Ctrl-V
 				Assert.Equal("acbX", t.Text);
 				Assert.Equal(4, t.CaretIndex);
+				Type(c, "\x01\x03");	// Ctrl-A, Ctrl-C
+				Key(c, FNKeyCode.End);
+				Type(c, "\x16");
+				Assert.Equal("acbXacbX", t.Text);
 			});
 		}
 
