@@ -84,11 +84,28 @@ namespace Tests.IxlaRelOpenGLUI
 			});
 		}
 
-		[Fact]
-		public void APasswordInputTakesTypingButRefusesCopyAndCut()
+		static Bitmap Shot(FNCanvas c, FNControl control)
 		{
-			Edit(c => new FNTextInput(c, "password") { Width = 300, PasswordChar = '*' }, (c, t) =>
+			c.Draw(true);
+			Point p = c.CanvasLocation(control);
+#pragma warning disable 618
+			Bitmap shot = c.GrabScreenshot();
+			return shot.Clone(new Rectangle(p, control.Size), shot.PixelFormat);
+#pragma warning restore 618
+		}
+
+		[Fact]
+		public void APasswordInputMasksItsTextAndRefusesCopyAndCut()
+		{
+			Edit(c => new FNTextInput(c, "password", "iiii") { Width = 300, PasswordChar = '*' }, (c, t) =>
 			{
+				Bitmap narrow = Shot(c, t);
+				t.Text = "WWWW";
+				Bitmap wide = Shot(c, t);
+				for (int x = 0; x < t.Width; x++)
+					for (int y = 0; y < t.Height; y++)
+						Assert.Equal(narrow.GetPixel(x, y), wide.GetPixel(x, y));
+				t.Text = "";
 				CanvasFixture.Tap(c, t);
 				Type(c, "pw\x01\x18");	// Ctrl-A, Ctrl-X
 				Assert.Equal("pw", t.Text);
