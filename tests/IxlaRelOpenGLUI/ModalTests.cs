@@ -1,0 +1,151 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using IxlaRel.OpenGL.UI;
+using IxlaRel.OpenGL.UI.Controls;
+using Xunit;
+
+namespace Tests.IxlaRelOpenGLUI
+{
+	[Collection("Canvas")]
+	public class ModalTests
+	{
+		readonly CanvasFixture fixture;
+
+		public ModalTests(CanvasFixture fixture)
+		{
+			this.fixture = fixture;
+		}
+
+		static bool Shown(FNCanvas c, FNControl control) => c.RootControl.Controls.Contains(control);
+
+		static void Key(FNCanvas c, FNKeyCode key) => c.HandleKeyInput(new FNKeyInput(key, FNKeyModifiers.None));
+
+		/// <summary>Runs the steps one after another (the canvas draws between them), then hides every modal view.</summary>
+		void Steps(params Action<FNCanvas>[] steps)
+		{
+			try
+			{
+				foreach (var step in steps)
+					fixture.Run(step);
+			}
+			finally { fixture.Run(c => c.HideAllModals()); }
+		}
+
+		static FNMenuItem Item(FNCanvas c, string title, Action tapped, FNMenuShortcut shortcut = null) =>
+			new FNMenuItem(c, title, null, null, title, (s, e) => tapped(), shortcut);
+
+		[Fact]
+		public void AMessageAnswersOkByATapAndCancelByEscape()
+		{
+			string answer = null;
+			FNMessage msg = null;
+			Func<FNCanvas, FNMessage> show = c =>
+			{
+				msg = new FNMessage(c, "msg", "Title", "Sure?", FNMessageButtons.OKCancel, new EventHandler[] { (s, e) => answer = "ok", (s, e) => answer = "cancel" });
+				FNMessage.Show(msg);
+				return msg;
+			};
+			Steps(c => show(c),
+				c => CanvasFixture.Tap(c, msg.Buttons[1]),
+				c => { Assert.Equal("ok", answer); Assert.False(Shown(c, msg)); show(c); },
+				c => Key(c, FNKeyCode.Escape),
+				c => { Assert.Equal("cancel", answer); Assert.False(Shown(c, msg)); });
+		}
+
+		[Fact]
+		public void APopupClosesOnATapOutsideAndOnEscape()
+		{
+			FNPopup popup = null;
+			Steps(c => c.ShowModal(popup = new FNPopup(c, "popup", "Title", 300), true),
+				c => CanvasFixture.Tap(c, new Point(3, c.Height - 3)),
+				c => { Assert.False(Shown(c, popup)); c.ShowModal(popup = new FNPopup(c, "popup", "Title", 300) { CloseOnEscape = true }); },
+				c => { Assert.True(Shown(c, popup)); Key(c, FNKeyCode.Escape); },
+				c => Assert.False(Shown(c, popup)));
+		}
+
+		[Fact]
+		public void AMenuBarItemOpensAPopupWhoseItemActsAndItsShortcutActsWithoutIt()
+		{
+			string did = null;
+			FNMenuItem file = null, save = null;
+			try
+			{
+				Steps(c =>
+				{
+					file = new FNMenuItem(c, "file", "File");
+					file.Items.Add(save = Item(c, "Save", () => did = "save", new FNMenuShortcut('s', FNKeyModifiers.Control)));
+					c.MenuBar = new FNMenuBar(c, "bar", "App", items: new FNMenuItemList { file });
+				},
+				c => CanvasFixture.Tap(c, file),
+				c => { Assert.NotNull(c.MenuBar.SubMenu); CanvasFixture.Tap(c, save); },
+				c => { Assert.Equal("save", did); Assert.Null(c.MenuBar.SubMenu); did = null; },
+				c => c.HandleCharInput(new FNCharInput((char)('S' - 64), FNKeyModifiers.Control)),
+				c => Assert.Equal("save", did));
+			}
+			finally { fixture.Run(c => c.MenuBar = null); }
+		}
+
+		[Fact]
+		public void AContextMenuTakesItsItemByKeys()
+		{
+			string did = null;
+			FNMenuPopup menu = null;
+			Steps(c =>
+			{
+				menu = new FNMenuPopup(c, "context", new FNMenuItemList { Item(c, "Copy", () => did = "copy"), Item(c, "Paste", () => did = "paste") }, true);
+				menu.Show(new Point(100, 100));
+			},
+				c => { Key(c, FNKeyCode.Down); Key(c, FNKeyCode.Down); Key(c, FNKeyCode.Enter); },
+				c => { Assert.Equal("paste", did); Assert.False(Shown(c, menu)); });
+		}
+
+		[Fact]
+		public void TheSpinnerHoldsOffTapsWhileShown()
+		{
+			int taps = 0;
+			fixture.With(c => FNUtils.CreateOkButton(c, "ok", (s, e) => taps++), (c, button) =>
+			{
+				c.ShowSpinner = true;
+				CanvasFixture.Tap(c, button);
+				Assert.True(c.ShowSpinner && c.RootControl.Controls.Last().Visible);
+				c.ShowSpinner = false;
+				Assert.Equal(0, taps);
+				CanvasFixture.Tap(c, button);
+				Assert.Equal(1, taps);
+			});
+		}
+
+		[Fact]
+		public void TypingTheStateKeyShowsTheStatePopupAndEscapeClosesIt()
+		{
+			Func<FNCanvas, FNStatePopup> find = c => c.RootControl.Controls.OfType<FNStatePopup>().FirstOrDefault();
+			Steps(c => { foreach (char ch in "ShOwStAtX" + FNCanvas.DefaultStateKey) c.HandleCharInput(new FNCharInput(ch, FNKeyModifiers.None)); },
+				c => { Assert.NotNull(find(c)); Key(c, FNKeyCode.Escape); },
+				c => Assert.Null(find(c)));
+		}
+
+		[Fact]
+		public void ADatePickerTurnsToTheLastMonthAndPicksATappedDayButNotAGreyedOne()
+		{
+			FNDate date = null;
+			int selected = 0;
+			int w = FNDate.DefaultColumnWidth, h = FNDate.DefaultRowHeight;
+			Func<FNCanvas, int, int, Point> cell = (c, col, row) =>
+			{
+				Point p = c.CanvasLocation(date);
+				return new Point(p.X + col * w + w / 2, p.Y + row * h + h / 2);
+			};
+			Steps(c =>
+			{
+				date = new FNDate(c, "date") { Location = new Point(10, 10), Date = new DateTime(2024, 1, 10) };
+				date.DateSelected += (s, e) => selected++;
+				c.ShowModal(date, true, false);
+			},
+				c => CanvasFixture.Tap(c, cell(c, 1, 0)),
+				c => CanvasFixture.Tap(c, cell(c, 0, 2)),
+				c => { Assert.Equal(0, selected); Assert.True(Shown(c, date)); CanvasFixture.Tap(c, cell(c, 0, 6)); },
+				c => { Assert.Equal(1, selected); Assert.Equal(new DateTime(2023, 12, 24), date.Date); Assert.False(Shown(c, date)); });
+		}
+	}
+}
