@@ -19,7 +19,7 @@ namespace Tests.IxlaRelOpenGLUI
 
 		static FNControl Page(FNCanvas c, string title)
 		{
-			var page = new FNControl(c, title, new Rectangle(0, 0, 100, 100), Color.Gray);
+			var page = new FNControl(c, title, new Rectangle(0, 0, 100, 100), Color.Gray) { CanFocus = true };
 			page.ContainerInfo.Title = title;
 			return page;
 		}
@@ -154,6 +154,91 @@ namespace Tests.IxlaRelOpenGLUI
 				Assert.Equal(1, tabs.SelectedTabIndex);
 				Assert.Same(tabs.Tabs[0], switched.FromTab);
 				Assert.True(two.Visible && !one.Visible);
+			});
+		}
+
+		[Fact]
+		public void AListKeepsAKeyedSelectionInViewAndStopsAtItsEnds()
+		{
+			fixture.With(c => new FNStringList(c, "list", new Rectangle(0, 0, 200, 200)), (c, list) =>
+			{
+				for (int i = 0; i < 50; i++)
+					list.Strings.Add("row " + i);
+				list.Refresh(true);
+				list.HasFocus = true;
+				Func<bool> inView = () => list.SelectedRowControl.Y >= 0 && list.SelectedRowControl.Bottom <= list.ControlArea.Height;
+				Key(c, FNKeyCode.End);
+				Assert.Equal(49, list.SelectedRow);
+				Assert.True(inView(), "the last row is out of view");
+				Key(c, FNKeyCode.PageUp);
+				Assert.Equal(49 - list.ControlArea.Height / list.RowHeight, list.SelectedRow);
+				Key(c, FNKeyCode.Home);
+				Key(c, FNKeyCode.Up);
+				Assert.Equal(0, list.SelectedRow);
+				Assert.True(inView(), "the first row is out of view");
+			});
+		}
+
+		[Fact]
+		public void ATreeKeepsANodeShutWhenBeforeExpandCancelsAndWalksByArrowKeys()
+		{
+			var a = new FNTreeNode("A");
+			var a1 = new FNTreeNode("A1");
+			a.Nodes.Add(a1);
+			fixture.With(c =>
+			{
+				var tree = new FNTree(c, "tree") { Size = new Size(300, 200) };
+				tree.Nodes.Add(a);
+				return tree;
+			}, (c, tree) =>
+			{
+				bool cancel = true;
+				tree.BeforeExpand += (s, e) => e.Cancel = cancel;
+				CanvasFixture.Tap(c, new Point(c.CanvasLocation(tree).X + 100, c.CanvasLocation(tree).Y + 5));
+				Assert.Same(a, tree.SelectedNode);
+				Key(c, FNKeyCode.Right);
+				Assert.True(a.Collapsed);
+				cancel = false;
+				Key(c, FNKeyCode.Right);
+				Key(c, FNKeyCode.Right);
+				Assert.Same(a1, tree.SelectedNode);
+				Key(c, FNKeyCode.Left);
+				Assert.Same(a, tree.SelectedNode);
+				Key(c, FNKeyCode.Left);
+				Assert.True(a.Collapsed);
+			});
+		}
+
+		[Fact]
+		public void AStackContainerKeepsItsTopWhenPoppingIsCancelled()
+		{
+			FNControl second = null;
+			fixture.With(c =>
+			{
+				var stack = new FNStackContainer(c, "stack") { Size = new Size(400, 300) };
+				stack.Push(Page(c, "first"), false);
+				stack.Push(second = Page(c, "second"), false);
+				stack.Popping += (s, e) => e.Cancel = true;
+				return stack;
+			}, (c, stack) =>
+			{
+				CanvasFixture.Tap(c, stack.BackButton);
+				c.CompleteAllAnimations();
+				Assert.Same(second, stack.Top);
+			});
+		}
+
+		[Fact]
+		public void ControlTabStepsThroughTheTabsAndWrapsBothWays()
+		{
+			FNControl one = null;
+			fixture.With(c => new FNTabContainer(c, "tabs", false, new[] { one = Page(c, "one"), Page(c, "two"), Page(c, "three") }) { Size = new Size(400, 300) }, (c, tabs) =>
+			{
+				one.HasFocus = true;
+				c.HandleKeyInput(new FNKeyInput(FNKeyCode.Tab, FNKeyModifiers.Control | FNKeyModifiers.Shift));
+				Assert.Equal(2, tabs.SelectedTabIndex);
+				c.HandleKeyInput(new FNKeyInput(FNKeyCode.Tab, FNKeyModifiers.Control));
+				Assert.Equal(0, tabs.SelectedTabIndex);
 			});
 		}
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using IxlaRel.OpenGL.UI;
 using IxlaRel.OpenGL.UI.Controls;
 using Xunit;
@@ -146,6 +147,47 @@ namespace Tests.IxlaRelOpenGLUI
 				c => CanvasFixture.Tap(c, cell(c, 0, 2)),
 				c => { Assert.Equal(0, selected); Assert.True(Shown(c, date)); CanvasFixture.Tap(c, cell(c, 0, 6)); },
 				c => { Assert.Equal(1, selected); Assert.Equal(new DateTime(2023, 12, 24), date.Date); Assert.False(Shown(c, date)); });
+		}
+
+		[Fact]
+		public void AMessageTimesOutWithItsDefaultAnswer()
+		{
+			string answer = null;
+			FNMessage msg = null;
+			Steps(c => FNMessage.Show(msg = new FNMessage(c, "msg", "Title", "Wait", FNMessageButtons.OKCancel, new EventHandler[] { (s, e) => answer = "ok", (s, e) => answer = "cancel" }, 1, 0.2)),
+				c =>
+				{
+					for (int i = 0; i < 40 && answer == null; i++)
+					{
+						Thread.Sleep(50);
+						System.Windows.Forms.Application.DoEvents();
+					}
+					Assert.False(Shown(c, msg));
+				});
+			Assert.Equal("ok", answer);
+		}
+
+		[Fact]
+		public void AMenuSkipsADisabledItemByKeysAndIgnoresItsShortcut()
+		{
+			string did = null;
+			FNMenuItem edit = null;
+			try
+			{
+				Steps(c =>
+				{
+					edit = new FNMenuItem(c, "edit", "Edit");
+					edit.Items.Add(Item(c, "Cut", () => did = "cut", new FNMenuShortcut('x', FNKeyModifiers.Control)));
+					edit.Items.Add(Item(c, "Copy", () => did = "copy"));
+					edit.Items[0].Enabled = false;
+					c.MenuBar = new FNMenuBar(c, "bar", "App", items: new FNMenuItemList { edit });
+				},
+				c => c.HandleCharInput(new FNCharInput((char)('X' - 64), FNKeyModifiers.Control)),
+				c => { Assert.Null(did); CanvasFixture.Tap(c, edit); },
+				c => { Key(c, FNKeyCode.Down); Key(c, FNKeyCode.Enter); },
+				c => Assert.Equal("copy", did));
+			}
+			finally { fixture.Run(c => c.MenuBar = null); }
 		}
 	}
 }
