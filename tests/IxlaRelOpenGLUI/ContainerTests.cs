@@ -24,9 +24,16 @@ namespace Tests.IxlaRelOpenGLUI
 			return page;
 		}
 
+		static FNTree Tree(FNCanvas c, params FNTreeNode[] nodes)
+		{
+			var tree = new FNTree(c, "tree") { Size = new Size(300, 200) };
+			tree.Nodes.AddRange(nodes);
+			return tree;
+		}
+
 		static void Key(FNCanvas c, FNKeyCode key) => c.HandleKeyInput(new FNKeyInput(key, FNKeyModifiers.None));
 
-		/// <summary>Lets the canvas's draw timer run the animations out.</summary>
+		// lets the canvas's draw timer run the animations out
 		void Settle()
 		{
 			bool animating = true;
@@ -62,16 +69,9 @@ namespace Tests.IxlaRelOpenGLUI
 		[Fact]
 		public void ATreeSelectsATappedNodeAndExpandsAndCollapsesIt()
 		{
-			var a = new FNTreeNode("A");
-			var a1 = new FNTreeNode("A1");
+			FNTreeNode a = new FNTreeNode("A"), a1 = new FNTreeNode("A1");
 			a.Nodes.Add(a1);
-			fixture.With(c =>
-			{
-				var tree = new FNTree(c, "tree") { Size = new Size(300, 200) };
-				tree.Nodes.Add(a);
-				tree.Nodes.Add(new FNTreeNode("B"));
-				return tree;
-			}, (c, tree) =>
+			fixture.With(c => Tree(c, a, new FNTreeNode("B")), (c, tree) =>
 			{
 				int h = FNTree.DefaultHeight;
 				Point p = c.CanvasLocation(tree);
@@ -182,15 +182,9 @@ namespace Tests.IxlaRelOpenGLUI
 		[Fact]
 		public void ATreeKeepsANodeShutWhenBeforeExpandCancelsAndWalksByArrowKeys()
 		{
-			var a = new FNTreeNode("A");
-			var a1 = new FNTreeNode("A1");
+			FNTreeNode a = new FNTreeNode("A"), a1 = new FNTreeNode("A1");
 			a.Nodes.Add(a1);
-			fixture.With(c =>
-			{
-				var tree = new FNTree(c, "tree") { Size = new Size(300, 200) };
-				tree.Nodes.Add(a);
-				return tree;
-			}, (c, tree) =>
+			fixture.With(c => Tree(c, a), (c, tree) =>
 			{
 				bool cancel = true;
 				tree.BeforeExpand += (s, e) => e.Cancel = cancel;

@@ -36,20 +36,22 @@ namespace Tests.IxlaRelOpenGLUI
 		static FNMenuItem Item(FNCanvas c, string title, Action tapped, FNMenuShortcut shortcut = null) =>
 			new FNMenuItem(c, title, null, null, title, (s, e) => tapped(), shortcut);
 
+		string answer;
+
+		FNMessage Ask(FNCanvas c, double timeout = 0)
+		{
+			var msg = new FNMessage(c, "msg", "Title", "Sure?", FNMessageButtons.OKCancel, new EventHandler[] { (s, e) => answer = "ok", (s, e) => answer = "cancel" }, 1, timeout);
+			FNMessage.Show(msg);
+			return msg;
+		}
+
 		[Fact]
 		public void AMessageAnswersOkByATapAndCancelByEscape()
 		{
-			string answer = null;
 			FNMessage msg = null;
-			Func<FNCanvas, FNMessage> show = c =>
-			{
-				msg = new FNMessage(c, "msg", "Title", "Sure?", FNMessageButtons.OKCancel, new EventHandler[] { (s, e) => answer = "ok", (s, e) => answer = "cancel" });
-				FNMessage.Show(msg);
-				return msg;
-			};
-			Steps(c => show(c),
+			Steps(c => msg = Ask(c),
 				c => CanvasFixture.Tap(c, msg.Buttons[1]),
-				c => { Assert.Equal("ok", answer); Assert.False(Shown(c, msg)); show(c); },
+				c => { Assert.Equal("ok", answer); Assert.False(Shown(c, msg)); msg = Ask(c); },
 				c => Key(c, FNKeyCode.Escape),
 				c => { Assert.Equal("cancel", answer); Assert.False(Shown(c, msg)); });
 		}
@@ -152,19 +154,17 @@ namespace Tests.IxlaRelOpenGLUI
 		[Fact]
 		public void AMessageTimesOutWithItsDefaultAnswer()
 		{
-			string answer = null;
 			FNMessage msg = null;
-			Steps(c => FNMessage.Show(msg = new FNMessage(c, "msg", "Title", "Wait", FNMessageButtons.OKCancel, new EventHandler[] { (s, e) => answer = "ok", (s, e) => answer = "cancel" }, 1, 0.2)),
-				c =>
+			Steps(c => msg = Ask(c, 0.2), c =>
+			{
+				for (int i = 0; i < 40 && answer == null; i++)
 				{
-					for (int i = 0; i < 40 && answer == null; i++)
-					{
-						Thread.Sleep(50);
-						System.Windows.Forms.Application.DoEvents();
-					}
-					Assert.False(Shown(c, msg));
-				});
-			Assert.Equal("ok", answer);
+					Thread.Sleep(50);
+					System.Windows.Forms.Application.DoEvents();
+				}
+				Assert.Equal("ok", answer);
+				Assert.False(Shown(c, msg));
+			});
 		}
 
 		[Fact]
