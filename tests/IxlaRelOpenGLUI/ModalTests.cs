@@ -90,29 +90,42 @@ namespace Tests.IxlaRelOpenGLUI
 		}
 
 		[Fact]
-		public void AContextMenuTakesItsItemByKeys()
+		public void AContextMenuTakesItsItemByArrowsAndEnterOrByItsQuickAccessLetter()
 		{
 			string did = null;
 			FNMenuPopup menu = null;
-			Steps(c =>
+			Action<FNCanvas> show = c =>
 			{
-				menu = new FNMenuPopup(c, "context", new FNMenuItemList { Item(c, "Copy", () => did = "copy"), Item(c, "Paste", () => did = "paste") }, true);
+				menu = new FNMenuPopup(c, "context", new FNMenuItemList { Item(c, "&Copy", () => did = "copy"), Item(c, "&Paste", () => did = "paste") }, true);
 				menu.Show(new Point(100, 100));
-			},
+			};
+			Steps(show,
 				c => { Key(c, FNKeyCode.Down); Key(c, FNKeyCode.Down); Key(c, FNKeyCode.Enter); },
-				c => { Assert.Equal("paste", did); Assert.False(Shown(c, menu)); });
+				c => { Assert.Equal("paste", did); Assert.False(Shown(c, menu)); show(c); },
+				c => c.HandleCharInput(new FNCharInput('c', FNKeyModifiers.None)),
+				c => { Assert.Equal("copy", did); Assert.False(Shown(c, menu)); });
 		}
 
 		[Fact]
-		public void TheSpinnerHoldsOffTapsWhileShown()
+		public void TheSpinnerTurnsAndHoldsOffTapsWhileShown()
 		{
 			int taps = 0;
 			fixture.With(c => FNUtils.CreateOkButton(c, "ok", (s, e) => taps++), (c, button) =>
 			{
 				c.ShowSpinner = true;
-				CanvasFixture.Tap(c, button);
-				Assert.True(c.ShowSpinner && c.RootControl.Controls.Last().Visible);
-				c.ShowSpinner = false;
+				try
+				{
+					var spinner = c.RootControl.Controls.OfType<FNAnimatedImage>().Single();
+					var first = spinner.Image;
+					for (int i = 0; i < 10 && spinner.Image == first; i++)
+					{
+						Thread.Sleep(50);
+						System.Windows.Forms.Application.DoEvents();
+					}
+					Assert.NotSame(first, spinner.Image);
+					CanvasFixture.Tap(c, button);
+				}
+				finally { c.ShowSpinner = false; }
 				Assert.Equal(0, taps);
 				CanvasFixture.Tap(c, button);
 				Assert.Equal(1, taps);
