@@ -30,13 +30,30 @@ namespace Tests.IxlaRelOpenGLUI
 				foreach (var step in steps)
 					fixture.Run(step);
 			}
-			finally { fixture.Run(c => c.HideAllModals()); }
+			finally { fixture.Run(c => { c.HideAllModals(); c.MenuBar = null; }); }
 		}
 
-		static FNMenuItem Item(FNCanvas c, string title, Action tapped, FNMenuShortcut shortcut = null) =>
-			new FNMenuItem(c, title, null, null, title, (s, e) => tapped(), shortcut);
+		static void Pump(Func<bool> done)
+		{
+			for (int i = 0; i < 40 && !done(); i++)
+			{
+				Thread.Sleep(50);
+				System.Windows.Forms.Application.DoEvents();
+			}
+		}
 
-		string answer;
+		string answer, did;
+
+		static FNMenuItem Bar(FNCanvas c, string title, params FNMenuItem[] items)
+		{
+			var item = new FNMenuItem(c, title, title);
+			item.Items.AddRange(items);
+			c.MenuBar = new FNMenuBar(c, "bar", "App", items: new FNMenuItemList { item });
+			return item;
+		}
+
+		FNMenuItem Item(FNCanvas c, string title, FNMenuShortcut shortcut = null) =>
+			new FNMenuItem(c, title, null, null, title, (s, e) => did = title, shortcut);
 
 		FNMessage Ask(FNCanvas c, double timeout = 0)
 		{
@@ -70,40 +87,29 @@ namespace Tests.IxlaRelOpenGLUI
 		[Fact]
 		public void AMenuBarItemOpensAPopupWhoseItemActsAndItsShortcutActsWithoutIt()
 		{
-			string did = null;
 			FNMenuItem file = null, save = null;
-			try
-			{
-				Steps(c =>
-				{
-					file = new FNMenuItem(c, "file", "File");
-					file.Items.Add(save = Item(c, "Save", () => did = "save", new FNMenuShortcut('s', FNKeyModifiers.Control)));
-					c.MenuBar = new FNMenuBar(c, "bar", "App", items: new FNMenuItemList { file });
-				},
+			Steps(c => file = Bar(c, "File", save = Item(c, "Save", new FNMenuShortcut('s', FNKeyModifiers.Control))),
 				c => CanvasFixture.Tap(c, file),
 				c => { Assert.NotNull(c.MenuBar.SubMenu); CanvasFixture.Tap(c, save); },
-				c => { Assert.Equal("save", did); Assert.Null(c.MenuBar.SubMenu); did = null; },
+				c => { Assert.Equal("Save", did); Assert.Null(c.MenuBar.SubMenu); did = null; },
 				c => c.HandleCharInput(new FNCharInput((char)('S' - 64), FNKeyModifiers.Control)),
-				c => Assert.Equal("save", did));
-			}
-			finally { fixture.Run(c => c.MenuBar = null); }
+				c => Assert.Equal("Save", did));
 		}
 
 		[Fact]
 		public void AContextMenuTakesItsItemByArrowsAndEnterOrByItsQuickAccessLetter()
 		{
-			string did = null;
 			FNMenuPopup menu = null;
 			Action<FNCanvas> show = c =>
 			{
-				menu = new FNMenuPopup(c, "context", new FNMenuItemList { Item(c, "&Copy", () => did = "copy"), Item(c, "&Paste", () => did = "paste") }, true);
+				menu = new FNMenuPopup(c, "context", new FNMenuItemList { Item(c, "&Copy"), Item(c, "&Paste") }, true);
 				menu.Show(new Point(100, 100));
 			};
 			Steps(show,
 				c => { Key(c, FNKeyCode.Down); Key(c, FNKeyCode.Down); Key(c, FNKeyCode.Enter); },
-				c => { Assert.Equal("paste", did); Assert.False(Shown(c, menu)); show(c); },
+				c => { Assert.Equal("&Paste", did); Assert.False(Shown(c, menu)); show(c); },
 				c => c.HandleCharInput(new FNCharInput('c', FNKeyModifiers.None)),
-				c => { Assert.Equal("copy", did); Assert.False(Shown(c, menu)); });
+				c => { Assert.Equal("&Copy", did); Assert.False(Shown(c, menu)); });
 		}
 
 		[Fact]
@@ -117,11 +123,7 @@ namespace Tests.IxlaRelOpenGLUI
 				{
 					var spinner = c.RootControl.Controls.OfType<FNAnimatedImage>().Single();
 					var first = spinner.Image;
-					for (int i = 0; i < 10 && spinner.Image == first; i++)
-					{
-						Thread.Sleep(50);
-						System.Windows.Forms.Application.DoEvents();
-					}
+					Pump(() => spinner.Image != first);
 					Assert.NotSame(first, spinner.Image);
 					CanvasFixture.Tap(c, button);
 				}
@@ -170,11 +172,7 @@ namespace Tests.IxlaRelOpenGLUI
 			FNMessage msg = null;
 			Steps(c => msg = Ask(c, 0.2), c =>
 			{
-				for (int i = 0; i < 40 && answer == null; i++)
-				{
-					Thread.Sleep(50);
-					System.Windows.Forms.Application.DoEvents();
-				}
+				Pump(() => answer != null);
 				Assert.Equal("ok", answer);
 				Assert.False(Shown(c, msg));
 			});
@@ -183,24 +181,16 @@ namespace Tests.IxlaRelOpenGLUI
 		[Fact]
 		public void AMenuSkipsADisabledItemByKeysAndIgnoresItsShortcut()
 		{
-			string did = null;
 			FNMenuItem edit = null;
-			try
+			Steps(c =>
 			{
-				Steps(c =>
-				{
-					edit = new FNMenuItem(c, "edit", "Edit");
-					edit.Items.Add(Item(c, "Cut", () => did = "cut", new FNMenuShortcut('x', FNKeyModifiers.Control)));
-					edit.Items.Add(Item(c, "Copy", () => did = "copy"));
-					edit.Items[0].Enabled = false;
-					c.MenuBar = new FNMenuBar(c, "bar", "App", items: new FNMenuItemList { edit });
-				},
+				edit = Bar(c, "Edit", Item(c, "Cut", new FNMenuShortcut('x', FNKeyModifiers.Control)), Item(c, "Copy"));
+				edit.Items[0].Enabled = false;
+			},
 				c => c.HandleCharInput(new FNCharInput((char)('X' - 64), FNKeyModifiers.Control)),
 				c => { Assert.Null(did); CanvasFixture.Tap(c, edit); },
 				c => { Key(c, FNKeyCode.Down); Key(c, FNKeyCode.Enter); },
-				c => Assert.Equal("copy", did));
-			}
-			finally { fixture.Run(c => c.MenuBar = null); }
+				c => Assert.Equal("Copy", did));
 		}
 	}
 }
