@@ -1,0 +1,66 @@
+using System.Drawing;
+using IxlaRel.OpenGL.UI;
+using IxlaRel.OpenGL.UI.Controls;
+using IxlaRel.OpenGL.UI.Settings;
+using Xunit;
+
+namespace Tests.IxlaRelOpenGLUI
+{
+	[Collection("Canvas")]
+	public class SettingsTests
+	{
+		readonly CanvasFixture fixture;
+
+		public SettingsTests(CanvasFixture fixture)
+		{
+			this.fixture = fixture;
+		}
+
+		[Fact]
+		public void ChangingEachItemInASettingsPopupChangesItsValue()
+		{
+			FNSwitchItem sw = null; FNCheckboxItem check = null; FNTextInputItem text = null; FNSliderItem slider = null;
+			FNRadioGroup radio = null;
+			FNSettingsPopup popup = null;
+			fixture.Run(c =>
+			{
+				popup = new FNSettingsPopup(c, "settings", "Settings", null, 500);
+				var group = new FNGroup(c, "group", "General");
+				group.Add(sw = new FNSwitchItem(c, "sw", "Switch"));
+				group.Add(check = new FNCheckboxItem(c, "check", "Check"));
+				group.Add(text = new FNTextInputItem(c, "text", "Text"));
+				group.Add(slider = new FNSliderItem(c, "slider", "Slider"));
+				radio = new FNRadioGroup(c, "radio", "Pick");
+				radio.Add(new FNItem(c, "one", "One"));
+				radio.Add(new FNItem(c, "two", "Two"));
+				popup.GroupScrollArea.Add(group);
+				popup.GroupScrollArea.Add(radio);
+				c.ShowModal(popup);
+			});
+			try { fixture.Run(c =>
+			{
+				int changes = 0;
+				foreach (FNItem item in new FNItem[] { sw, check, text, slider })
+					item.ValueChanged += (s, e) => changes++;
+				CanvasFixture.Tap(c, sw.RightControl);
+				Assert.True(sw.Value);
+				CanvasFixture.Tap(c, check);
+				Assert.True(check.Value);
+				CanvasFixture.Tap(c, text.Input);
+				c.HandleCharInput(new FNCharInput('7', FNKeyModifiers.None));
+				Assert.Equal("7", text.Value);
+				Point p = c.CanvasLocation(slider.Slider);
+				p.Y += slider.Slider.Height / 2;
+				c.HandleTouchInput(new FNTouchInput(FNInputAction.Down, p));
+				c.HandleTouchInput(new FNTouchInput(FNInputAction.Move, new Point(p.X + slider.Slider.Width / 2, p.Y)));
+				c.HandleTouchInput(new FNTouchInput(FNInputAction.Up, new Point(p.X + slider.Slider.Width / 2, p.Y)));
+				Assert.InRange(slider.Value, 0.3f, 0.7f);
+				Assert.Equal(slider.Value.ToString("n2"), slider.Text);
+				CanvasFixture.Tap(c, radio.ItemArea.Controls[1]);
+				Assert.Equal(1, radio.CheckedItemIndex);
+				Assert.Equal(4, changes);
+			}); }
+			finally { fixture.Run(c => c.HideModal(popup)); }
+		}
+	}
+}
