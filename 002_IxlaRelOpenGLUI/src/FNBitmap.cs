@@ -40,7 +40,7 @@ namespace IxlaRel.OpenGL.Res
 		/// <summary>
 		/// Keeps the bitmap itself (the loader's decoded resource, which may hold several frames).
 		/// </summary>
-		internal FNBitmap(Bitmap bmp, string name)
+		public FNBitmap(Bitmap bmp, string name)
 		{
 			bitmap = bmp;
 			this.name = name ?? "FNBitmap#" + Interlocked.Increment(ref nextId);
