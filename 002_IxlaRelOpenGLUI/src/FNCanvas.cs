@@ -1381,6 +1381,7 @@ namespace IxlaRel.OpenGL.UI
 			initFlags |= FNInitFlags.Loaded;
 
 			Initialize();
+			StartDrawTimer();
 		}
 
 		protected override void OnSizeChanged(EventArgs e)
