@@ -193,21 +193,6 @@ namespace IxlaRel.OpenGL.UI
 			// create simulated timer
 			drawTimer = new FNFastTimer(drawTimerInterval, HandleDrawTimerTick, true);
 			drawTimerHandler = HandleDrawTimer;
-
-			// configure gestures
-			try
-			{
-				supportsGestures = FNWin32Api.SetGestureConfig(Handle, new FNWin32Api.GESTURECONFIG[]
-				{
-					new FNWin32Api.GESTURECONFIG(GID_ZOOM, 1, 0),
-					new FNWin32Api.GESTURECONFIG(GID_PAN, 1, GC_PAN_WITH_SINGLE_FINGER_VERTICALLY | GC_PAN_WITH_SINGLE_FINGER_HORIZONTALLY),
-					new FNWin32Api.GESTURECONFIG(GID_PRESSANDTAP, 1, 0)
-				});
-			}
-			catch
-			{
-				supportsGestures = false;
-			}
 		}
 
 		#endregion
@@ -1421,6 +1406,21 @@ namespace IxlaRel.OpenGL.UI
 			{
 				FNLogger.Error("FNCanvas_WIN.OnHandleCreated Handle EXCEPTION: {0}", ex.ToString());
 				return;
+			}
+
+			// configure gestures
+			try
+			{
+				supportsGestures = FNWin32Api.SetGestureConfig(Handle, new FNWin32Api.GESTURECONFIG[]
+				{
+					new FNWin32Api.GESTURECONFIG(GID_ZOOM, 1, 0),
+					new FNWin32Api.GESTURECONFIG(GID_PAN, 1, GC_PAN_WITH_SINGLE_FINGER_VERTICALLY | GC_PAN_WITH_SINGLE_FINGER_HORIZONTALLY),
+					new FNWin32Api.GESTURECONFIG(GID_PRESSANDTAP, 1, 0)
+				});
+			}
+			catch
+			{
+				supportsGestures = false;
 			}
 
 			// then create context
