@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Automation;
+using System.Windows.Automation.Provider;
+using IxlaRel.OpenGL.UI;
+using IxlaRel.OpenGL.UI.Controls;
+using Xunit;
+
+namespace Tests.IxlaRelOpenGLUI
+{
+	[Collection("Canvas")]
+	public class AutomationTests
+	{
+		readonly CanvasFixture fixture;
+
+		public AutomationTests(CanvasFixture fixture)
+		{
+			this.fixture = fixture;
+		}
+
+		// the providers under one, depth first, as a UI Automation client walks them
+		static void Walk(IRawElementProviderFragment provider, Dictionary<string, IRawElementProviderFragment> found)
+		{
+			for (var child = provider.Navigate(NavigateDirection.FirstChild); child != null; child = child.Navigate(NavigateDirection.NextSibling))
+			{
+				found[(string)child.GetPropertyValue(AutomationElementIdentifiers.NameProperty.Id)] = child;
+				Walk(child, found);
+			}
+		}
+
+		[Fact]
+		public void TheProviderTreeNamesEachControlAndInvokingAButtonsProviderClicksIt()
+		{
+			int taps = 0;
+			fixture.With(c =>
+			{
+				var box = new FNControl(c, "box", new Rectangle(0, 0, 400, 300), Color.Gray);
+				var button = new FNButton(c, "okButton", new Rectangle(0, 0, 100, 40), Color.Blue, "OK");
+				button.Tapped += (s, e) => taps++;
+				box.Add(button);
+				box.Add(new FNSwitch(c, "wifiSwitch") { Location = new Point(0, 50) });
+				box.Add(new FNCheckbox(c, "agreeCheckbox", "Agree") { Location = new Point(0, 100) });
+				box.Add(FNUtils.CreateLabel(c, "titleLabel", "Title", false));
+				box.Add(new FNTextInput(c, "nameInput", "text") { Frame = new Rectangle(0, 150, 200, 40) });
+				return box;
+			}, (c, box) =>
+			{
+				var found = new Dictionary<string, IRawElementProviderFragment>();
+				Walk(c.AutomationProviderRoot, found);
+				foreach (string name in new[] { "box", "okButton", "wifiSwitch", "agreeCheckbox", "titleLabel", "nameInput" })
+					Assert.True(found.ContainsKey(name), name + " is not in the automation tree");
+				Assert.Same(c.AutomationProviderRoot, found["box"].FragmentRoot);
+				var invoke = found["okButton"].GetPatternProvider(InvokePatternIdentifiers.Pattern.Id) as IInvokeProvider;
+				invoke.Invoke();
+				Assert.Equal(1, taps);
+			});
+		}
+	}
+}
