@@ -62,5 +62,37 @@ namespace Tests.IxlaRelOpenGLUI
 			}); }
 			finally { fixture.Run(c => c.HideModal(popup)); }
 		}
+
+		[Fact]
+		public void RadioKeysMoveTheCheckWithinTheItemsAndACheckboxItemsBoxTogglesOnce()
+		{
+			FNRadioGroup radio = null; FNCheckboxItem check = null;
+			fixture.With(c =>
+			{
+				var box = new FNControl(c, "box", new Rectangle(0, 0, 400, 400), Color.White);
+				box.Add(radio = new FNRadioGroup(c, "radio", "Pick") { Width = 400 });
+				radio.Add(new FNItem(c, "one", "One"));
+				radio.Add(new FNItem(c, "two", "Two"));
+				box.Add(check = new FNCheckboxItem(c, "check", "Check") { Frame = new Rectangle(0, 300, 400, 44) });
+				return box;
+			}, (c, box) =>
+			{
+				CanvasFixture.Tap(c, radio.ItemArea.Controls[0]);
+				foreach (var key in new[] { FNKeyCode.Down, FNKeyCode.Down })
+					c.HandleKeyInput(new FNKeyInput(key, FNKeyModifiers.None));
+				Assert.Equal(1, radio.CheckedItemIndex);
+				foreach (var key in new[] { FNKeyCode.Up, FNKeyCode.Up })
+					c.HandleKeyInput(new FNKeyInput(key, FNKeyModifiers.None));
+				Assert.Same(radio.ItemArea.Controls[0], radio.CheckedItem);
+				radio.CheckedItemIndex = 2;
+				Assert.Null(radio.CheckedItem);
+
+				int changes = 0;
+				check.ValueChanged += (s, e) => changes++;
+				CanvasFixture.Tap(c, check.Checkbox);
+				Assert.True(check.Value);
+				Assert.Equal(1, changes);
+			});
+		}
 	}
 }
