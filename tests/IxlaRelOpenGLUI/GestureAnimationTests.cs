@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
+using IxlaRel.OpenGL.Res;
 using IxlaRel.OpenGL.UI;
 using IxlaRel.OpenGL.UI.Controls;
 using Xunit;
@@ -66,6 +67,46 @@ namespace Tests.IxlaRelOpenGLUI
 				Pump(() => !c.Animating);
 				Assert.True(ended && !area.Visible);
 				Assert.Equal(to, area.Frame);
+			});
+		}
+
+		[Fact]
+		public void RecognizersAreFoundByKindAndFingersAndActOnlyOnTheirRulesAndAnAnimationCanBeCompletedOrAborted()
+		{
+			fixture.With(c => new FNDrawingImage(c, "drawing", Color.Yellow, 2, new FNBitmap(new Size(100, 100), Color.Black, null)), (c, drawing) =>
+			{
+				Assert.Null(drawing.Recognizers.FindPan(1));
+				Assert.NotNull(drawing.Recognizers.FindPan(2));
+				var swipe = new FNSwipeGestureRecognizer(drawing, null);
+				Assert.Same(swipe, drawing.Recognizers.FindSwipe());
+				Assert.Same(swipe, drawing.Recognizers.FindPan(3));
+				FNPinchGestureRecognizer pinch = drawing.Recognizers.FindPinch();
+				float zoom = drawing.Zoom;
+				pinch.PreviousDistance = 100;
+				pinch.CurrDistance = 110;
+				pinch.FireRecognized();
+				Assert.Equal(zoom + 0.1f, drawing.Zoom, 3);
+				pinch.CurrDistance = 150;
+				pinch.FireRecognized();
+				Assert.Equal(zoom + 0.1f, drawing.Zoom, 3);
+
+				var button = new FNButton(c, "button", new Rectangle(0, 0, 50, 20), Color.Blue);
+				int pressedAndTapped = 0;
+				button.PressedAndTapped += (s, e) => pressedAndTapped++;
+				FNPressAndTapGestureRecognizer pressAndTap = button.Recognizers.FindPressAndTap();
+				Fire(pressAndTap, FNGestureState.Started, Point.Empty, Point.Empty);
+				Assert.Equal(0, pressedAndTapped);
+				Fire(pressAndTap, FNGestureState.Ended, Point.Empty, Point.Empty);
+				Assert.Equal(1, pressedAndTapped);
+
+				var to = new Rectangle(5, 5, 20, 20);
+				button.Visible = false;
+				c.CompleteAnimation(c.Animate(new FNControlAnimation(5f, button, FNAnimationFlags.Show, button.Frame, to)));
+				Assert.True(button.Visible && button.Frame == to);
+				c.AbortAnimation(c.Animate(new FNControlAnimation(5f, button, FNAnimationFlags.Hide, to, Rectangle.Empty)));
+				Assert.False(c.IsControlBeingAnimated(button));
+				Assert.True(button.Visible && button.Frame == to);
+				button.Dispose();
 			});
 		}
 	}
