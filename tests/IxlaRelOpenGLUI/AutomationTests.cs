@@ -55,5 +55,33 @@ namespace Tests.IxlaRelOpenGLUI
 				Assert.Equal(1, taps);
 			});
 		}
+
+		[Fact]
+		public void ProvidersLeadUpToTheCanvasRootAndToggleSetAndHitTestTheirControls()
+		{
+			FNSwitch swich = null; FNSlider slider = null;
+			fixture.With(c =>
+			{
+				var box = new FNControl(c, "box", new Rectangle(0, 0, 300, 100), Color.Gray);
+				box.Add(swich = new FNSwitch(c, "swich"));
+				box.Add(slider = new FNSlider(c, "slider", true, 0, 10, 0, 1) { Frame = new Rectangle(0, 50, 200, 40) });
+				return box;
+			}, (c, box) =>
+			{
+				var provider = (IRawElementProviderFragment)c.AutomationProviderRoot.ElementProviderFromPoint(
+					c.PointToScreen(Point.Empty).X + c.CanvasLocation(swich).X + 5, c.PointToScreen(Point.Empty).Y + c.CanvasLocation(swich).Y + 5);
+				Assert.Equal("swich", provider.GetPropertyValue(AutomationElementIdentifiers.NameProperty.Id));
+				var up = provider;
+				while (up.Navigate(NavigateDirection.Parent) != null)
+					up = up.Navigate(NavigateDirection.Parent);
+				Assert.Same(c.AutomationProviderRoot, up);
+
+				((IToggleProvider)provider.GetPatternProvider(TogglePatternIdentifiers.Pattern.Id)).Toggle();
+				Assert.True(swich.On);
+				var slide = (IRangeValueProvider)provider.Navigate(NavigateDirection.NextSibling).GetPatternProvider(RangeValuePatternIdentifiers.Pattern.Id);
+				slide.SetValue(50);
+				Assert.Equal(5f, slider.Position, 3);
+			});
+		}
 	}
 }
