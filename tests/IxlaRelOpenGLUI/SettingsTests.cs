@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using IxlaRel.OpenGL.UI;
 using IxlaRel.OpenGL.UI.Controls;
@@ -91,6 +92,37 @@ namespace Tests.IxlaRelOpenGLUI
 				check.ValueChanged += (s, e) => changes++;
 				CanvasFixture.Tap(c, check.Checkbox);
 				Assert.True(check.Value);
+				Assert.Equal(1, changes);
+			});
+		}
+
+		static FNButton Day(FNControl parent, int day)
+		{
+			foreach (FNControl control in parent.Controls)
+			{
+				var found = control is FNButton b && b.Visible && b.Tag == day ? b : Day(control, day);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void ADateItemTakesTheDayPickedInItsCalendarAndEscapeKeepsIt()
+		{
+			fixture.With(c => new FNDateItem(c, "date", "Date") { Width = 400 }, (c, item) =>
+			{
+				int changes = 0;
+				item.ValueChanged += (s, e) => changes++;
+				item.Value = new DateTime(2024, 2, 10);
+				CanvasFixture.Tap(c, item);
+				var date = Assert.IsType<FNDate>(c.ModalControl);
+				CanvasFixture.Tap(c, Day(date, 21));
+				Assert.Equal(new DateTime(2024, 2, 21), item.Value);
+				Assert.Equal("2024/02/21", item.Text);
+				Assert.Null(c.ModalControl);
+				CanvasFixture.Tap(c, item);
+				c.HandleKeyInput(new FNKeyInput(FNKeyCode.Escape, FNKeyModifiers.None));
+				Assert.Null(c.ModalControl);
 				Assert.Equal(1, changes);
 			});
 		}
