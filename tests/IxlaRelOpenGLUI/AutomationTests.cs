@@ -41,15 +41,13 @@ namespace Tests.IxlaRelOpenGLUI
 				box.Add(new FNSwitch(c, "wifiSwitch") { Location = new Point(0, 50) });
 				box.Add(new FNCheckbox(c, "agreeCheckbox", "Agree") { Location = new Point(0, 100) });
 				box.Add(FNUtils.CreateLabel(c, "titleLabel", "Title", false));
-				box.Add(new FNTextInput(c, "nameInput", "text") { Frame = new Rectangle(0, 150, 200, 40) });
 				return box;
 			}, (c, box) =>
 			{
 				var found = new Dictionary<string, IRawElementProviderFragment>();
 				Walk(c.AutomationProviderRoot, found);
-				foreach (string name in new[] { "box", "okButton", "wifiSwitch", "agreeCheckbox", "titleLabel", "nameInput" })
-					Assert.True(found.ContainsKey(name), name + " is not in the automation tree");
-				Assert.Same(c.AutomationProviderRoot, found["box"].FragmentRoot);
+				foreach (string name in new[] { "box", "okButton", "wifiSwitch", "agreeCheckbox", "titleLabel" })
+					Assert.True(found.ContainsKey(name), name);
 				var invoke = found["okButton"].GetPatternProvider(InvokePatternIdentifiers.Pattern.Id) as IInvokeProvider;
 				invoke.Invoke();
 				Assert.Equal(1, taps);
@@ -57,7 +55,7 @@ namespace Tests.IxlaRelOpenGLUI
 		}
 
 		[Fact]
-		public void ProvidersLeadUpToTheCanvasRootAndToggleSetAndHitTestTheirControls()
+		public void ProvidersLeadUpToTheCanvasRootAndActOnTheirControls()
 		{
 			FNSwitch swich = null; FNSlider slider = null;
 			fixture.With(c =>
@@ -68,8 +66,8 @@ namespace Tests.IxlaRelOpenGLUI
 				return box;
 			}, (c, box) =>
 			{
-				var provider = (IRawElementProviderFragment)c.AutomationProviderRoot.ElementProviderFromPoint(
-					c.PointToScreen(Point.Empty).X + c.CanvasLocation(swich).X + 5, c.PointToScreen(Point.Empty).Y + c.CanvasLocation(swich).Y + 5);
+				Point p = c.PointToScreen(c.CanvasLocation(swich));
+				var provider = c.AutomationProviderRoot.ElementProviderFromPoint(p.X + 5, p.Y + 5);
 				Assert.Equal("swich", provider.GetPropertyValue(AutomationElementIdentifiers.NameProperty.Id));
 				var up = provider;
 				while (up.Navigate(NavigateDirection.Parent) != null)

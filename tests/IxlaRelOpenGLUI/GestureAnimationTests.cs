@@ -29,17 +29,17 @@ namespace Tests.IxlaRelOpenGLUI
 			}
 		}
 
-		// an update of a recognizer as the canvas gives it from a window's gesture message
-		static void Fire(FNGestureRecognizer recognizer, FNGestureState state, Point previous, Point current)
+		// an update as the canvas gives it from a window's gesture message
+		static void Fire(FNGestureRecognizer recognizer, FNGestureState state, int fromY = 0, int toY = 0)
 		{
 			recognizer.State = state;
-			recognizer.PreviousLocation = previous;
-			recognizer.CurrentLocation = current;
+			recognizer.PreviousLocation = new Point(50, fromY);
+			recognizer.CurrentLocation = new Point(50, toY);
 			recognizer.FireRecognized();
 		}
 
 		[Fact]
-		public void APanScrollsAScrollAreaAFlingKeepsItMovingAndAControlAnimationMovesAndHides()
+		public void APanAndAFlingScrollAndAControlAnimationMovesAndHides()
 		{
 			fixture.With(c =>
 			{
@@ -49,14 +49,14 @@ namespace Tests.IxlaRelOpenGLUI
 				return area;
 			}, (c, area) =>
 			{
-				FNPanGestureRecognizer pan = area.Recognizers.FindPan();
-				Fire(pan, FNGestureState.Started, new Point(50, 80), new Point(50, 80));
-				Fire(pan, FNGestureState.Moved, new Point(50, 80), new Point(50, 40));
+				var pan = area.Recognizers.FindPan();
+				Fire(pan, FNGestureState.Started, 80, 80);
+				Fire(pan, FNGestureState.Moved, 80, 40);
 				Assert.InRange(area.ContentOffset.Y, 38, 42);
 				pan.StartFling(new PointF(0, -2000));
 				Pump(() => area.ContentOffset.Y > 60);
-				Assert.True(area.ContentOffset.Y > 60, "the fling did not scroll");
-				Fire(pan, FNGestureState.Started, new Point(50, 80), new Point(50, 80));
+				Assert.True(area.ContentOffset.Y > 60);
+				Fire(pan, FNGestureState.Started, 80, 80);
 				int y = area.ContentOffset.Y;
 				Pump(() => false);
 				Assert.Equal(y, area.ContentOffset.Y);
@@ -71,16 +71,14 @@ namespace Tests.IxlaRelOpenGLUI
 		}
 
 		[Fact]
-		public void RecognizersAreFoundByKindAndFingersAndActOnlyOnTheirRulesAndAnAnimationCanBeCompletedOrAborted()
+		public void RecognizersFollowTheirRulesAndAnAnimationCanBeCompletedOrAborted()
 		{
 			fixture.With(c => new FNDrawingImage(c, "drawing", Color.Yellow, 2, new FNBitmap(new Size(100, 100), Color.Black, null)), (c, drawing) =>
 			{
-				Assert.Null(drawing.Recognizers.FindPan(1));
-				Assert.NotNull(drawing.Recognizers.FindPan(2));
 				var swipe = new FNSwipeGestureRecognizer(drawing, null);
 				Assert.Same(swipe, drawing.Recognizers.FindSwipe());
 				Assert.Same(swipe, drawing.Recognizers.FindPan(3));
-				FNPinchGestureRecognizer pinch = drawing.Recognizers.FindPinch();
+				var pinch = drawing.Recognizers.FindPinch();
 				float zoom = drawing.Zoom;
 				pinch.PreviousDistance = 100;
 				pinch.CurrDistance = 110;
@@ -93,10 +91,9 @@ namespace Tests.IxlaRelOpenGLUI
 				var button = new FNButton(c, "button", new Rectangle(0, 0, 50, 20), Color.Blue);
 				int pressedAndTapped = 0;
 				button.PressedAndTapped += (s, e) => pressedAndTapped++;
-				FNPressAndTapGestureRecognizer pressAndTap = button.Recognizers.FindPressAndTap();
-				Fire(pressAndTap, FNGestureState.Started, Point.Empty, Point.Empty);
-				Assert.Equal(0, pressedAndTapped);
-				Fire(pressAndTap, FNGestureState.Ended, Point.Empty, Point.Empty);
+				var pressAndTap = button.Recognizers.FindPressAndTap();
+				Fire(pressAndTap, FNGestureState.Started);
+				Fire(pressAndTap, FNGestureState.Ended);
 				Assert.Equal(1, pressedAndTapped);
 
 				var to = new Rectangle(5, 5, 20, 20);

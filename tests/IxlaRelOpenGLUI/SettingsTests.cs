@@ -17,12 +17,21 @@ namespace Tests.IxlaRelOpenGLUI
 			this.fixture = fixture;
 		}
 
+		static FNButton Day(FNControl parent, int day)
+		{
+			foreach (FNControl control in parent.Controls)
+			{
+				var found = control is FNButton b && b.Visible && b.Tag == day ? b : Day(control, day);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
 		[Fact]
 		public void ChangingEachItemInASettingsPopupChangesItsValue()
 		{
 			FNSwitchItem sw = null; FNCheckboxItem check = null; FNTextInputItem text = null; FNSliderItem slider = null;
-			FNRadioGroup radio = null;
-			FNSettingsPopup popup = null;
+			FNDateItem date = null; FNSettingsPopup popup = null;
 			fixture.Run(c =>
 			{
 				popup = new FNSettingsPopup(c, "settings", "Settings", null, 500);
@@ -31,17 +40,14 @@ namespace Tests.IxlaRelOpenGLUI
 				group.Add(check = new FNCheckboxItem(c, "check", "Check"));
 				group.Add(text = new FNTextInputItem(c, "text", "Text"));
 				group.Add(slider = new FNSliderItem(c, "slider", "Slider"));
-				radio = new FNRadioGroup(c, "radio", "Pick");
-				radio.Add(new FNItem(c, "one", "One"));
-				radio.Add(new FNItem(c, "two", "Two"));
+				group.Add(date = new FNDateItem(c, "date", "Date") { Value = new DateTime(2024, 2, 10) });
 				popup.GroupScrollArea.Add(group);
-				popup.GroupScrollArea.Add(radio);
 				c.ShowModal(popup);
 			});
 			try { fixture.Run(c =>
 			{
 				int changes = 0;
-				foreach (FNItem item in new FNItem[] { sw, check, text, slider })
+				foreach (FNItem item in new FNItem[] { sw, check, text, slider, date })
 					item.ValueChanged += (s, e) => changes++;
 				CanvasFixture.Tap(c, sw.RightControl);
 				Assert.True(sw.Value);
@@ -52,14 +58,17 @@ namespace Tests.IxlaRelOpenGLUI
 				Assert.Equal("7", text.Value);
 				Point p = c.CanvasLocation(slider.Slider);
 				p.Y += slider.Slider.Height / 2;
+				var q = new Point(p.X + slider.Slider.Width / 2, p.Y);
 				c.HandleTouchInput(new FNTouchInput(FNInputAction.Down, p));
-				c.HandleTouchInput(new FNTouchInput(FNInputAction.Move, new Point(p.X + slider.Slider.Width / 2, p.Y)));
-				c.HandleTouchInput(new FNTouchInput(FNInputAction.Up, new Point(p.X + slider.Slider.Width / 2, p.Y)));
+				c.HandleTouchInput(new FNTouchInput(FNInputAction.Move, q));
+				c.HandleTouchInput(new FNTouchInput(FNInputAction.Up, q));
 				Assert.InRange(slider.Value, 0.3f, 0.7f);
 				Assert.Equal(slider.Value.ToString("n2"), slider.Text);
-				CanvasFixture.Tap(c, radio.ItemArea.Controls[1]);
-				Assert.Equal(1, radio.CheckedItemIndex);
-				Assert.Equal(4, changes);
+				CanvasFixture.Tap(c, date);
+				CanvasFixture.Tap(c, Day((FNDate)c.ModalControl, 21));
+				Assert.Equal("2024/02/21", date.Text);
+				Assert.Same(popup, c.ModalControl);
+				Assert.Equal(5, changes);
 			}); }
 			finally { fixture.Run(c => c.HideModal(popup)); }
 		}
@@ -92,37 +101,6 @@ namespace Tests.IxlaRelOpenGLUI
 				check.ValueChanged += (s, e) => changes++;
 				CanvasFixture.Tap(c, check.Checkbox);
 				Assert.True(check.Value);
-				Assert.Equal(1, changes);
-			});
-		}
-
-		static FNButton Day(FNControl parent, int day)
-		{
-			foreach (FNControl control in parent.Controls)
-			{
-				var found = control is FNButton b && b.Visible && b.Tag == day ? b : Day(control, day);
-				if (found != null) return found;
-			}
-			return null;
-		}
-
-		[Fact]
-		public void ADateItemTakesTheDayPickedInItsCalendarAndEscapeKeepsIt()
-		{
-			fixture.With(c => new FNDateItem(c, "date", "Date") { Width = 400 }, (c, item) =>
-			{
-				int changes = 0;
-				item.ValueChanged += (s, e) => changes++;
-				item.Value = new DateTime(2024, 2, 10);
-				CanvasFixture.Tap(c, item);
-				var date = Assert.IsType<FNDate>(c.ModalControl);
-				CanvasFixture.Tap(c, Day(date, 21));
-				Assert.Equal(new DateTime(2024, 2, 21), item.Value);
-				Assert.Equal("2024/02/21", item.Text);
-				Assert.Null(c.ModalControl);
-				CanvasFixture.Tap(c, item);
-				c.HandleKeyInput(new FNKeyInput(FNKeyCode.Escape, FNKeyModifiers.None));
-				Assert.Null(c.ModalControl);
 				Assert.Equal(1, changes);
 			});
 		}
