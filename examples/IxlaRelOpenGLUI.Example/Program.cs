@@ -31,9 +31,10 @@ namespace IxlaRelOpenGLUI.Example
 			form.Shown += (s, e) =>
 			{
 				Build(gif);
+				tabs.SelectedTabIndex = 0;
 				if (args.Length > 0)
 					for (int i = 0; i < tabs.Tabs.Count; i++)
-						if (args[0] == i.ToString() || string.Equals(args[0], tabs.Tabs[i].Title, StringComparison.OrdinalIgnoreCase))
+						if (args[0] == i.ToString() || string.Equals(args[0], tabs.Tabs[i].Control.ContainerInfo.Title, StringComparison.OrdinalIgnoreCase))
 							tabs.SelectedTabIndex = i;
 				canvas.StartDrawTimer();
 				Console.WriteLine("started");
@@ -56,7 +57,8 @@ namespace IxlaRelOpenGLUI.Example
 		static FNControl Page(string title)
 		{
 			var page = new FNControl(canvas, title, Rectangle.Empty, Color.WhiteSmoke);
-			tabs.AddTab(page).Title = title;
+			page.ContainerInfo.Title = title;
+			tabs.AddTab(page);
 			return page;
 		}
 
@@ -79,7 +81,7 @@ namespace IxlaRelOpenGLUI.Example
 			tabs = new FNTabContainer(canvas, "tabs", true);
 			tabs.Frame = new Rectangle(Point.Empty, canvas.ClientControl.Size);
 			canvas.ClientControl.Resized += (s, e) => { tabs.Frame = new Rectangle(Point.Empty, canvas.ClientControl.Size); Say("resized " + canvas.ClientControl.Size); };
-			tabs.Switched += (s, e) => Say("tab " + e.ToTab.Title);
+			tabs.Switched += (s, e) => Say("tab " + e.ToTab.Control.ContainerInfo.Title);
 			canvas.ClientControl.Add(tabs);
 
 			// buttons
@@ -98,7 +100,10 @@ namespace IxlaRelOpenGLUI.Example
 			vmulti.IndexChanged += (s, e) => Say("vertical multi switch " + vmulti.Index);
 			var radios = new FNButton[3];
 			for (int i = 0; i < radios.Length; i++)
+			{
 				radios[i] = Put(p, new FNButton(canvas, "radio" + i, "Radio " + i), 20 + i * 110, 260);
+				radios[i].Tag = i;
+			}
 			var radio = new FNRadioButtonGroup(radios);
 			radio.SelectionChanged += (s, e) => Say("radio " + radio.Value);
 
@@ -106,11 +111,14 @@ namespace IxlaRelOpenGLUI.Example
 			p = Page("Values");
 			var slider = Put(p, new FNSlider(canvas, "slider", true, 0, 10, 5, 1), 20, 20);
 			slider.Width = 300;
+			slider.BackgroundColor = Color.LightGray;	// the library's slider, scroll bar and progress art are blank placeholders
 			slider.PositionChanged += (s, e) => Say("slider " + slider.Position);
 			var scrollBar = Put(p, new FNScrollBar(canvas, "scrollBar", null, true, FNScrollBarVisibility.Always), 20, 80);
 			scrollBar.Width = 300;
+			scrollBar.BackgroundColor = Color.LightGray;
 			scrollBar.PositionChanged += (s, e) => Say("scroll bar " + scrollBar.Position);
 			var progress = Put(p, new FNProgressBar(canvas, "progressBar"), 20, 140);
+			progress.BackgroundColor = Color.LightGray;
 			slider.PositionChanged += (s, e) => progress.Progress = slider.Position / 10;
 
 			// text
@@ -150,6 +158,7 @@ namespace IxlaRelOpenGLUI.Example
 			var scroll = Put(p, new FNScrollArea(canvas, "scrollArea", new Rectangle(0, 0, 250, 200), Color.White), 20, 20);
 			for (int i = 0; i < 10; i++)
 				Put(scroll, new FNButton(canvas, "scrollButton" + i, "Row " + i), 10, 10 + i * 50).Tapped += (s, e) => Say("scroll area " + ((FNButton)s).Title);
+			scroll.ContentSize = new Size(230, 510);
 			scroll.PositionChanged += (s, e) => Say("scroll area offset " + scroll.ContentOffset);
 			var stack = Put(p, new FNStackContainer(canvas, "stack"), 300, 20);
 			stack.Size = new Size(400, 300);
