@@ -194,6 +194,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 				size.Width = NodeWidth(node);
 				size.Height = DefaultHeight;
 				visibleNodes.Add(node);
+				node.AutomationProvider.Initialize(this);
 			}
 			if (node.Expanded)
 			{
