@@ -8,6 +8,8 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Windows.Automation;
+using System.Windows.Automation.Provider;
 using System.Windows.Forms;
 using IxlaRel.OpenGL.Res;
 using IxlaRel.OpenGL.UI;
@@ -16,6 +18,18 @@ using IxlaRel.OpenGL.UI.Settings;
 
 namespace IxlaRelOpenGLUI.Example
 {
+	/// <summary>
+	/// Automation is switched on in SetDefaults, which Initialize runs before it makes the automation root:
+	/// under Mono the canvas initializes while it is constructed, before a property initializer could set it.
+	/// </summary>
+	class ExampleCanvas : FNCanvas
+	{
+		protected override void SetDefaults()
+		{
+			AutomationEnabled = true;
+		}
+	}
+
 	static class Program
 	{
 		static FNCanvas canvas;
@@ -26,7 +40,7 @@ namespace IxlaRelOpenGLUI.Example
 		{
 			string gif = MakeGif();
 			var form = new Form { Text = "IxlaRelOpenGLUI example", ClientSize = new Size(1000, 700) };
-			canvas = new FNCanvas { Dock = DockStyle.Fill, AutomationEnabled = true };
+			canvas = new ExampleCanvas { Dock = DockStyle.Fill };
 			form.Controls.Add(canvas);
 			form.Shown += (s, e) =>
 			{
@@ -76,6 +90,7 @@ namespace IxlaRelOpenGLUI.Example
 			file.Items.Add(new FNMenuItem(canvas, "messageItem", null, null, "Message...", (s, e) => ShowMessage(), new FNMenuShortcut('O', FNKeyModifiers.Control)));
 			file.Items.Add(new FNMenuItem(canvas, "settingsItem", null, null, "Settings...", (s, e) => ShowSettings(), new FNMenuShortcut('S', FNKeyModifiers.Control)));
 			file.Items.Add(new FNMenuItem(canvas, "stateItem", null, null, "State", (s, e) => canvas.ShowState()));
+			file.Items.Add(new FNMenuItem(canvas, "automationItem", null, null, "Walk UIA", (s, e) => WalkAutomation()));
 			canvas.MenuBar = new FNMenuBar(canvas, "menuBar", "Example", items: new FNMenuItemList { file });
 
 			tabs = new FNTabContainer(canvas, "tabs", true);
@@ -220,14 +235,14 @@ namespace IxlaRelOpenGLUI.Example
 
 			// images
 			p = Page("Images");
-			Put(p, new FNImage(canvas, "image", FNRes.Icon.UpDown), 20, 20).Tapped += (s, e) => Say("image tapped");
+			Put(p, new FNImage(canvas, "image", FNRes.Icon.UpDown), 20, 20);
 			var frames = ReadGif(gif);
 			var animated = Put(p, new FNAnimatedImage(canvas, "animatedImage", frames, 0.3f), 100, 20);
 			animated.Start();
 			var drawing = Put(p, new FNDrawingImage(canvas, "drawing", Color.Blue, 3, new FNBitmap(new Size(300, 200), Color.White, "paper")), 20, 120);
 			drawing.TouchInput += (s, e) => { if (((FNTouchInput)e.Input).Action == FNInputAction.Up) Say("drawing line"); };
 			var link = Put(p, new FNLink(canvas, "link", "Open example.org", "https://example.org/"), 360, 20);
-			canvas.OpenUriHandler = uri => { Say("link " + uri); return true; };
+			link.Tapped += (s, e) => Say("link tapped " + link.Link);	// the link opens through Process.Start; without a browser it shows an error message
 			Put(p, new FNBadge(canvas, "badge", "7"), 360, 80);
 
 			// accessibility and help
@@ -235,7 +250,8 @@ namespace IxlaRelOpenGLUI.Example
 			var help = Put(p, new FNXmlHelp(canvas, "help"), 20, 20);
 			help.Size = new Size(500, 400);
 			help.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "help.xml"));
-			Put(p, new FNButton(canvas, "automationButton", "Walk UIA"), 560, 20).Tapped += (s, e) => WalkAutomation();
+			var walk = Put(p, new FNButton(canvas, "automationButton", "Walk UIA"), 560, 20);
+			walk.Tapped += (s, e) => WalkAutomation();
 		}
 
 		static void ShowMessage()
@@ -273,20 +289,23 @@ namespace IxlaRelOpenGLUI.Example
 			canvas.ShowModal(settings);
 		}
 
+		// walks the UI Automation providers under the canvas's root, naming each, and invokes the "button" provider
 		static void WalkAutomation()
 		{
 			Walk(canvas.AutomationProviderRoot, 0);
 		}
 
-		static void Walk(System.Windows.Automation.Provider.IRawElementProviderFragment node, int level)
+		static void Walk(IRawElementProviderFragment node, int level)
 		{
-			if (node == null || level > 12)
-				return;
-			var simple = node as System.Windows.Automation.Provider.IRawElementProviderSimple;
-			object name = simple == null ? null : simple.GetPropertyValue(System.Windows.Automation.AutomationElementIdentifiers.NameProperty.Id);
+			var simple = node as IRawElementProviderSimple;
+			object name;
+			try { name = simple.GetPropertyValue(AutomationElementIdentifiers.NameProperty.Id); }
+			catch (ElementNotAvailableException) { name = "(not available)"; }
 			Say(new string(' ', level * 2) + node.GetType().Name + " \"" + name + "\"");
-			var first = node.Navigate(System.Windows.Automation.Provider.NavigateDirection.FirstChild);
-			for (var child = first; child != null; child = child.Navigate(System.Windows.Automation.Provider.NavigateDirection.NextSibling))
+			var invoke = simple.GetPatternProvider(InvokePatternIdentifiers.Pattern.Id) as IInvokeProvider;
+			if (invoke != null && "button".Equals(name))
+				invoke.Invoke();
+			for (var child = node.Navigate(NavigateDirection.FirstChild); child != null; child = child.Navigate(NavigateDirection.NextSibling))
 				Walk(child, level + 1);
 		}
 
