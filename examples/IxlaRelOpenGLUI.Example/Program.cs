@@ -85,6 +85,11 @@ namespace IxlaRelOpenGLUI.Example
 
 		static void Build(string gif)
 		{
+			// the library's theme images are blank placeholders: plain colours keep the tab bar and the stack's title bar visible
+			FNTabContainer.DefaultTabBar = FNTabContainer.DefaultTabButton = null;
+			FNStackContainer.DefaultTitleBar = null;
+			FNStackContainer.DefaultTitleBarColor = Color.Gray;
+
 			// menu bar with a popup menu and shortcuts
 			var file = new FNMenuItem(canvas, "fileMenu", "&File");
 			file.Items.Add(new FNMenuItem(canvas, "messageItem", null, null, "Message...", (s, e) => ShowMessage(), new FNMenuShortcut('O', FNKeyModifiers.Control)));
@@ -182,6 +187,7 @@ namespace IxlaRelOpenGLUI.Example
 			push = () =>
 			{
 				var level = new FNControl(canvas, "Level " + depth++, Rectangle.Empty, Color.LightYellow);
+				level.ContainerInfo.Title = level.Name;
 				Put(level, new FNButton(canvas, "pushButton", "Push"), 20, 20).Tapped += (s, e) => push();
 				stack.Push(level);
 			};
