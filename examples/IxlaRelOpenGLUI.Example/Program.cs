@@ -315,7 +315,7 @@ namespace IxlaRelOpenGLUI.Example
 				Walk(child, level + 1);
 		}
 
-		// a small animated GIF made with System.Drawing, and its frames read back as bitmaps
+		// a small GIF made with System.Drawing; it writes one frame, so the animation's frames are copies of it with a coloured bar
 		static string MakeGif()
 		{
 			string path = Path.Combine(Path.GetTempPath(), "ixlarel-example.gif");
