@@ -89,6 +89,9 @@ namespace IxlaRelOpenGLUI.Example
 			FNTabContainer.DefaultTabBar = FNTabContainer.DefaultTabButton = null;
 			FNStackContainer.DefaultTitleBar = null;
 			FNStackContainer.DefaultTitleBarColor = Color.Gray;
+			FNSlider.DefaultFillColor = FNSlider.DefaultFillDisabledColor = Color.SteelBlue;
+			FNSlider.DefaultTrackColor = FNSlider.DefaultTrackDisabledColor = Color.LightGray;
+			FNSlider.DefaultThickness = 8;
 
 			// menu bar with a popup menu and shortcuts
 			var file = new FNMenuItem(canvas, "fileMenu", "&File");
@@ -131,15 +134,17 @@ namespace IxlaRelOpenGLUI.Example
 			p = Page("Values");
 			var slider = Put(p, new FNSlider(canvas, "slider", true, 0, 10, 5, 1), 20, 20);
 			slider.Width = 300;
-			slider.BackgroundColor = Color.LightGray;	// the library's slider, scroll bar and progress art are blank placeholders
 			slider.PositionChanged += (s, e) => Say("slider " + slider.Position);
 			var scrollBar = Put(p, new FNScrollBar(canvas, "scrollBar", null, true, FNScrollBarVisibility.Always), 20, 80);
 			scrollBar.Width = 300;
 			scrollBar.BackgroundColor = Color.LightGray;
+			scrollBar.SetThumbImages(new FNBitmap(new Size(16, 16), Color.SteelBlue, "scrollThumb"));
 			scrollBar.PositionChanged += (s, e) => Say("scroll bar " + scrollBar.Position);
 			var progress = Put(p, new FNProgressBar(canvas, "progressBar"), 20, 140);
-			progress.BackgroundColor = Color.LightGray;
-			slider.PositionChanged += (s, e) => progress.Progress = slider.Position / 10;
+			progress.SetEmptyBarImages(new FNBitmap(new Size(8, 8), Color.LightGray, "progressEmpty"));
+			progress.SetFullBarImages(new FNBitmap(new Size(8, 8), Color.SteelBlue, "progressFull"));
+			progress.Progress = slider.Position / 10;
+			slider.PositionChanged += (s, e) => { progress.Progress = slider.Position / 10; Say("progress " + progress.Progress); };
 
 			// text
 			p = Page("Text");
