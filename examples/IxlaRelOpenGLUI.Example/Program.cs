@@ -161,6 +161,11 @@ namespace IxlaRelOpenGLUI.Example
 			var uintInput = Put(p, new FNUIntInput(canvas, "uintInput", 5), 200, 140);
 			uintInput.Width = 150;
 			uintInput.ValueChanged += (s, e) => Say("uint " + uintInput.Value);
+			foreach (var input in new FNTextInput[] { text, password, intInput, uintInput })
+			{
+				input.BackgroundColor = Color.White;
+				input.TextColor = Color.Black;
+			}
 
 			// lists
 			p = Page("Lists");
@@ -246,7 +251,7 @@ namespace IxlaRelOpenGLUI.Example
 
 			// images
 			p = Page("Images");
-			Put(p, new FNImage(canvas, "image", FNRes.Icon.UpDown), 20, 20);
+			Put(p, new FNImage(canvas, "image", new FNBitmap(new Bitmap(gif))), 20, 20);
 			var frames = ReadGif(gif);
 			var animated = Put(p, new FNAnimatedImage(canvas, "animatedImage", frames, 0.3f), 100, 20);
 			animated.Start();
@@ -254,7 +259,7 @@ namespace IxlaRelOpenGLUI.Example
 			drawing.TouchInput += (s, e) => { if (((FNTouchInput)e.Input).Action == FNInputAction.Up) Say("drawing line"); };
 			var link = Put(p, new FNLink(canvas, "link", "Open example.org", "https://example.org/"), 360, 20);
 			link.Tapped += (s, e) => Say("link tapped " + link.Link);	// the link opens through Process.Start; without a browser it shows an error message
-			Put(p, new FNBadge(canvas, "badge", "7"), 360, 80);
+			Put(p, new FNBadge(canvas, "badge", "7"), 360, 80).BackgroundColor = Color.Red;
 
 			// accessibility and help
 			p = Page("Help");
