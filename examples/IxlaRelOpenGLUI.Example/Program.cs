@@ -110,7 +110,8 @@ namespace IxlaRelOpenGLUI.Example
 			// buttons
 			FNControl p = Page("Buttons");
 			Put(p, new FNButton(canvas, "button", "Button"), 20, 20).Tapped += (s, e) => Say("button clicked");
-			var imageButton = Put(p, new FNImageButton(canvas, "imageButton", FNRes.Image.TabButton, FNRes.Image.TabButtonPressed, FNRes.Image.TabButtonDisabled), 140, 20);
+			var imageButton = Put(p, new FNImageButton(canvas, "imageButton", new FNBitmap(new Size(100, 40), Color.SteelBlue, "imageButtonNormal"),
+				new FNBitmap(new Size(100, 40), Color.Navy, "imageButtonPressed"), new FNBitmap(new Size(100, 40), Color.Gray, "imageButtonDisabled")), 140, 20);
 			imageButton.Title = "Image";
 			imageButton.Tapped += (s, e) => Say("image button clicked");
 			var checkbox = Put(p, new FNCheckbox(canvas, "checkbox", "Checkbox"), 20, 80);
