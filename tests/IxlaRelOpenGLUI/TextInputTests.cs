@@ -84,6 +84,25 @@ namespace Tests.IxlaRelOpenGLUI
 			});
 		}
 
+		[Fact]
+		public void TheEditContextMenuCutsCopiesAndPastesTheSelection()
+		{
+			Edit(c => new FNTextInput(c, "text", "ab") { Width = 300 }, (c, t) =>
+			{
+				CanvasFixture.Tap(c, t);
+				FNCaretAnchorController menu = c.SoftInput.CaretAnchorController;
+				menu.HandleSelectAllButtonTapped(null, System.EventArgs.Empty);
+				menu.HandleCopyButtonTapped(null, System.EventArgs.Empty);
+				Assert.False(t.AnySelected);
+				Assert.True(t.HasPaste);
+				menu.HandlePasteButtonTapped(null, System.EventArgs.Empty);
+				Assert.Equal("abab", t.Text);
+				menu.HandleSelectAllButtonTapped(null, System.EventArgs.Empty);
+				menu.HandleCutButtonTapped(null, System.EventArgs.Empty);
+				Assert.Equal("", t.Text);
+			});
+		}
+
 		static Bitmap Shot(FNCanvas c, FNControl control)
 		{
 			c.Draw(true);

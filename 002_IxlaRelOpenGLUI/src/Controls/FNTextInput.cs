@@ -279,21 +279,33 @@ namespace IxlaRel.OpenGL.UI.Controls
 		{
 		}
 
+		// The edit context menu's buttons act on the selection (min..max) like Ctrl-X, Ctrl-C and Ctrl-V.
 		public void Cut(int min, int max)
 		{
+			HandleCharInput(new FNCharInput((char)24, FNKeyModifiers.Control));
 		}
 
 		public void Copy(int min, int max)
 		{
+			HandleCharInput(new FNCharInput((char)3, FNKeyModifiers.Control));
 		}
 
 		public void Paste(int min, int max)
 		{
+			HandleCharInput(new FNCharInput((char)22, FNKeyModifiers.Control));
 		}
 
 		public bool HasPaste
 		{
-			get { return false; }
+			get
+			{
+				bool hasPaste = false;
+				Thread thread = new Thread(delegate() { hasPaste = System.Windows.Forms.Clipboard.ContainsText(); } );
+				thread.SetApartmentState(ApartmentState.STA);
+				thread.Start();
+				thread.Join();
+				return hasPaste;
+			}
 		}
 
 		/// <summary>
