@@ -18,18 +18,6 @@ using IxlaRel.OpenGL.UI.Settings;
 
 namespace IxlaRelOpenGLUI.Example
 {
-	/// <summary>
-	/// Automation is switched on in SetDefaults, which Initialize runs before it makes the automation root:
-	/// under Mono the canvas initializes while it is constructed, before a property initializer could set it.
-	/// </summary>
-	class ExampleCanvas : FNCanvas
-	{
-		protected override void SetDefaults()
-		{
-			AutomationEnabled = true;
-		}
-	}
-
 	static class Program
 	{
 		static FNCanvas canvas;
@@ -40,7 +28,7 @@ namespace IxlaRelOpenGLUI.Example
 		{
 			string gif = MakeGif();
 			var form = new Form { Text = "IxlaRelOpenGLUI example", ClientSize = new Size(1000, 700) };
-			canvas = new ExampleCanvas { Dock = DockStyle.Fill };
+			canvas = new FNCanvas { Dock = DockStyle.Fill, AutomationEnabled = true };
 			form.Controls.Add(canvas);
 			form.Shown += (s, e) =>
 			{
@@ -50,7 +38,6 @@ namespace IxlaRelOpenGLUI.Example
 					for (int i = 0; i < tabs.Tabs.Count; i++)
 						if (args[0] == i.ToString() || string.Equals(args[0], tabs.Tabs[i].Control.ContainerInfo.Title, StringComparison.OrdinalIgnoreCase))
 							tabs.SelectedTabIndex = i;
-				canvas.StartDrawTimer();
 				Console.WriteLine("started");
 			};
 			string secs = args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("EXAMPLE_SECONDS");
