@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.BtRadioManager
 {
-    public class ProgramTests
+    public class ProgramTests : IDisposable
     {
         static readonly string stateFile = Path.Combine(Path.GetTempPath(), "btradio-test-" + Guid.NewGuid().ToString("N"));
 
@@ -19,6 +19,12 @@ namespace Tests.BtRadioManager
                 p.WaitForExit();
                 return p.ExitCode;
             }
+        }
+
+        public void Dispose()
+        {
+            File.Delete(stateFile);
+            File.Delete(stateFile + "2");
         }
 
         [Fact]
