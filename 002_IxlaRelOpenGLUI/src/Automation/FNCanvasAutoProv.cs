@@ -138,7 +138,7 @@ namespace IxlaRel.OpenGL.UI.Automation
         {
             get
             {
-                Point screenPt = canvas.PointToScreen(canvas.Location);
+                Point screenPt = canvas.PointToScreen(Point.Empty);
                 return new Rect(screenPt.X, screenPt.Y, canvas.Width, canvas.Height);
             }
         }
@@ -175,7 +175,7 @@ namespace IxlaRel.OpenGL.UI.Automation
         /// <returns>UI automation object at the top level of the hierarchy in the provider fragment.</returns>
         public IRawElementProviderFragment ElementProviderFromPoint(double x, double y)
         {
-            Point screenPt = canvas.PointToScreen(canvas.Location);
+            Point screenPt = canvas.PointToScreen(Point.Empty);
             FNControl control = canvas.RootControl.HitTest(new Point((int)x - screenPt.X, (int)y - screenPt.Y), null);
             return control?.AutomationProvider;
         }
