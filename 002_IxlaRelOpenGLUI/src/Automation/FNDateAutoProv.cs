@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows.Automation;
 using System.Windows.Automation.Provider;
@@ -54,7 +55,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 					DateTime dateTime;
 					try
 					{
-						dateTime = Convert.ToDateTime(val);
+						dateTime = Convert.ToDateTime(val, CultureInfo.InvariantCulture);
 					}
 					catch (FormatException)
 					{
@@ -68,7 +69,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 						day = Math.Min(day, DaysInMonth);
 						dateTime = Convert.ToDateTime(year.ToString() + "/" + month.ToString() + "/" + day.ToString());
 					}
-					if (currDate.Subtract(dateTime).Days != 0)
+					if (date.Date.Date != dateTime.Date)
 					{
 						date.Date = dateTime;
 						date.AutomatedDateChange();
