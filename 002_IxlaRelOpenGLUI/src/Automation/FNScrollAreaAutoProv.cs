@@ -58,7 +58,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 			get
 			{
 				FNScrollBar scrollBar = scrollArea.HorizontalScrollBar;
-				return (scrollBar != null) ? (100.0f * scrollBar.Position) / Math.Abs(scrollBar.MaxPosition - scrollBar.MinPosition) : 0;
+				return (scrollBar != null && scrollBar.MaxPosition != scrollBar.MinPosition) ? (100.0f * (scrollBar.Position - Math.Min(scrollBar.MaxPosition, scrollBar.MinPosition))) / Math.Abs(scrollBar.MaxPosition - scrollBar.MinPosition) : 0;
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 			get
 			{
 				FNScrollBar scrollBar = scrollArea.VerticalScrollBar;
-				return (scrollBar != null) ? (100.0f * scrollBar.Position) / Math.Abs(scrollBar.MaxPosition - scrollBar.MinPosition) : 0;
+				return (scrollBar != null && scrollBar.MaxPosition != scrollBar.MinPosition) ? (100.0f * (scrollBar.Position - Math.Min(scrollBar.MaxPosition, scrollBar.MinPosition))) / Math.Abs(scrollBar.MaxPosition - scrollBar.MinPosition) : 0;
 			}
 		}
 
@@ -124,19 +124,19 @@ namespace IxlaRel.OpenGL.UI.Automation
 					default:
 						break;
 					case ScrollAmount.LargeDecrement:
-						scrollArea.HandleKeyInput(new FNKeyInput(FNKeyCode.PageDown, FNKeyModifiers.None));
+						scrollArea.HandleKeyInput(new FNKeyInput(FNKeyCode.PageUp, FNKeyModifiers.None));
 						scrollArea.FirePositionChanged();
 						break;
 					case ScrollAmount.SmallDecrement:
-						scrollArea.HandleKeyInput(new FNKeyInput(FNKeyCode.Down, FNKeyModifiers.None));
-						scrollArea.FirePositionChanged();
-						break;
-					case ScrollAmount.SmallIncrement:
 						scrollArea.HandleKeyInput(new FNKeyInput(FNKeyCode.Up, FNKeyModifiers.None));
 						scrollArea.FirePositionChanged();
 						break;
+					case ScrollAmount.SmallIncrement:
+						scrollArea.HandleKeyInput(new FNKeyInput(FNKeyCode.Down, FNKeyModifiers.None));
+						scrollArea.FirePositionChanged();
+						break;
 					case ScrollAmount.LargeIncrement:
-						scrollArea.HandleKeyInput(new FNKeyInput(FNKeyCode.PageUp, FNKeyModifiers.None));
+						scrollArea.HandleKeyInput(new FNKeyInput(FNKeyCode.PageDown, FNKeyModifiers.None));
 						scrollArea.FirePositionChanged();
 						break;
 					case ScrollAmount.NoAmount:
