@@ -16,7 +16,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 		}
 		public override object GetPropertyValue(int propertyId)
 		{
-			if (propertyId == AutomationElementIdentifiers.IsValuePatternAvailableProperty.Id) return true;
+			if (propertyId == AutomationElementIdentifiers.IsRangeValuePatternAvailableProperty.Id) return true;
 			return base.GetPropertyValue(propertyId);
 		}
 		public override object GetPatternProvider(int patternId)
