@@ -209,7 +209,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 				string text2 = (ignoreCase ? text.ToLower() : text);
 				int index = 0;
 				if (backward)
-					index = doText.LastIndexOf(text2, RangeEnd, RangeEnd - RangeStart);
+					index = (RangeEnd > RangeStart ? doText.LastIndexOf(text2, RangeEnd - 1, RangeEnd - RangeStart) : -1);
 				else
 					index = doText.IndexOf(text2, RangeStart, RangeEnd - RangeStart);
 				range = (index != -1 ? new FNTextInputTextRangeProvider(TextInput, textInputAutomationProvider, index, index + text2.Length) : null);
@@ -297,7 +297,10 @@ namespace IxlaRel.OpenGL.UI.Automation
 			if (RangeStart < 0 || RangeEnd < 0)
 				return "";
 
-			string result = TextInput.Text.Substring(RangeStart, RangeEnd - RangeStart);
+			string fullText = TextInput.Text;
+			int end = Math.Min(RangeEnd, fullText.Length);
+			int start = Math.Min(RangeStart, end);
+			string result = fullText.Substring(start, end - start);
 			return (maxLength > -1 && result.Length > maxLength ? result.Substring(0, maxLength) : result);
 		}
 
@@ -331,9 +334,9 @@ namespace IxlaRel.OpenGL.UI.Automation
 					case TextUnit.Character:
 					{
 						// Only one unit is possible here (don't allow a move to the end of the string)
-						int amt = Math.Min(count, text.Length - 1 - RangeStart);
+						int amt = Math.Max(0, Math.Min(count, text.Length - 1 - RangeStart));
 						RangeStart += amt;
-						RangeEnd = RangeStart + 1;
+						RangeEnd = Math.Min(RangeStart + 1, text.Length);
 						moved = amt;
 						break;
 					}
@@ -440,7 +443,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 					case TextUnit.Word:
 					case TextUnit.Format:
 					{
-						for (int i = RangeStart; i >= 0 && moved > count; i--)
+						for (int i = Math.Min(RangeStart, text.Length - 1); i >= 0 && moved > count; i--)
 						{
 							// Update the current range
 							if (Char.IsWhiteSpace(text[i]))
