@@ -88,13 +88,15 @@ namespace IxlaRel.OpenGL.UI.Automation
         /// <returns>List of selected nodes.</returns>
         public IRawElementProviderSimple[] GetSelection()
         {
-            return new IRawElementProviderSimple[] { RunOnCanvas<IRawElementProviderSimple>(() =>
+            IRawElementProviderSimple selected = RunOnCanvas<IRawElementProviderSimple>(() =>
             {
-                return tree.SelectedNode.AutomationProvider;
+                var node = tree.SelectedNode;
+                return node != null ? node.AutomationProvider : null;
             }, () =>
             {
                 return null;
-            }) };
+            });
+            return selected != null ? new IRawElementProviderSimple[] { selected } : new IRawElementProviderSimple[0];
         }
 
         #endregion
