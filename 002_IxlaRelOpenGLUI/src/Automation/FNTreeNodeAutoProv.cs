@@ -94,7 +94,7 @@ namespace IxlaRel.OpenGL.UI.Automation
             else if (propertyId == AutomationElementIdentifiers.BoundingRectangleProperty.Id)
             {
                 Rect boundingRect = BoundingRectangle;
-                value = boundingRect != Rect.Empty ? boundingRect : parentTree.BoundingRectangle;
+                value = boundingRect != Rect.Empty && boundingRect != new Rect(0, 0, 0, 0) ? boundingRect : parentTree.BoundingRectangle;
             }
             else if (propertyId == AutomationElementIdentifiers.IsKeyboardFocusableProperty.Id)
                 value = false;
@@ -284,24 +284,8 @@ namespace IxlaRel.OpenGL.UI.Automation
                     if (node.Nodes.Count == 0)
                         return ExpandCollapseState.LeafNode;
 
-                    // count the number of child nodes that are collapsed
-                    int expandedNodes = 0;
-                    foreach (FNTreeNode childNode in node.Nodes)
-                    {
-                        if (childNode.Collapsed)
-                            expandedNodes += 1;
-                    }
-
-                    // all child nodes are expanded, so the tree node is expanded
-                    if (expandedNodes == 0)
-                        return ExpandCollapseState.Expanded;
-
-                    // all child nodes are collapsed, so the tree node is collapsed
-                    if (expandedNodes == node.Nodes.Count)
-                        return ExpandCollapseState.Collapsed;
-
-                    // some of the child nodes are collapsed, so the tree node is partially expanded
-                    return ExpandCollapseState.PartiallyExpanded;
+                    // the tree node's own state decides whether it is collapsed or expanded
+                    return node.Collapsed ? ExpandCollapseState.Collapsed : ExpandCollapseState.Expanded;
                 }, null);
             }
         }
