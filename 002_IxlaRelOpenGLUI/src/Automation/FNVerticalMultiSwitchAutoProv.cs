@@ -25,7 +25,8 @@ namespace IxlaRel.OpenGL.UI.Automation
 
 		public override object GetPatternProvider(int patternId)
 		{
-			if (patternId == ValuePatternIdentifiers.Pattern.Id || patternId == SelectionPatternIdentifiers.Pattern.Id)
+			if (patternId == ValuePatternIdentifiers.Pattern.Id || patternId == SelectionPatternIdentifiers.Pattern.Id ||
+				patternId == ExpandCollapsePatternIdentifiers.Pattern.Id)
 				return this;
 			return base.GetPatternProvider(patternId);
 		}
