@@ -41,7 +41,7 @@ namespace IxlaRel.OpenGL.UI.Controls
                 }
 
                 // start with first image
-                if (frames.Count > 1) Image = frames[0].Image;
+                if (frames.Count > 0) Image = frames[0].Image;
             }
             animationTimer = new FNTimer(1.0, HandleAnimationTimerTick, false);
         }
@@ -60,11 +60,12 @@ namespace IxlaRel.OpenGL.UI.Controls
         {
             if (frames.Count > 1)
             {
-                animationIndex = (animationIndex + 1) % frames.Count;
+                animationIndex = (animationIndex + 1) % (reverse ? 2 * frames.Count - 2 : frames.Count);
+                int frameIndex = animationIndex < frames.Count ? animationIndex : 2 * frames.Count - 2 - animationIndex;
 
-                Image = frames[animationIndex].Image;
+                Image = frames[frameIndex].Image;
 
-                animationTimer.Interval = frames[animationIndex].Duration;
+                animationTimer.Interval = frames[frameIndex].Duration;
                 animationTimer.Start();
             }
             else Stop();
@@ -112,7 +113,7 @@ namespace IxlaRel.OpenGL.UI.Controls
                 // get images from frames 
                 FNBitmap[] images = new FNBitmap[count];
                 float[] durations = new float[count];
-                byte[] times = bitmap.GetPropertyItem(0x5100).Value;
+                byte[] times = bitmap.PropertyIdList.Contains(0x5100) ? bitmap.GetPropertyItem(0x5100).Value : new byte[0];
                 for (int index = 0; index < count; index++)
                 {
                     bitmap.SelectActiveFrame(dimension, index);
