@@ -126,7 +126,7 @@ namespace IxlaRel.OpenGL.UI.Controls
                     // padded by the margin between the icon and DefaultSize. Example with
                     // DefaultSize 40x40, a 24x24 icon, a 60x16 title and spacing 6: dy = dx = 8,
                     // width = max(40, 60 + 16) = 76, height = 24 + 16 + 6 + 16 = 62.
-                    if (IconAlignment == FNIconAlignment.Left || IconAlignment == FNIconAlignment.Below)
+                    if (IconAlignment == FNIconAlignment.Above || IconAlignment == FNIconAlignment.Below)
                     {
                         int dy = (DefaultSize.Height - Icon.Height) / 2;
                         int dx = (DefaultSize.Width - Icon.Width) / 2;
