@@ -364,6 +364,11 @@ namespace IxlaRel.OpenGL.UI.Controls
 					this.longPressTimer.Stop();
 					this.longPressTimer = null;
 				}
+				if (this.doubleTapTimer != null)
+				{
+					this.doubleTapTimer.Stop();
+					this.doubleTapTimer = null;
+				}
 			}
 
 			// Cleared on both paths, so later calls see nulls. For example HasFocus returns false
@@ -617,7 +622,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 				// Children have replaced the model-view matrix by now. This re-applies the child's
 				// scissor and location without background, zoom or pan, so DrawOver paints in
 				// unzoomed frame coordinates.
-				this.SetDrawState(controlState, false, false);
+				control.SetDrawState(controlState, false, false);
 				control.DrawOver(controlState);
 				if (!controlState.IsValid)
 					return;
@@ -777,7 +782,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 			{
 				// Compares against the current bitmap, not the FNImage wrapper. The first non-null
 				// bitmap creates the wrapper and copies the current rotation into it, later
-				// bitmaps are swapped into the same wrapper, and null drops the wrapper reference.
+				// bitmaps are swapped into the same wrapper, and null disposes and drops the wrapper.
 				// SizeToFit and Add skip this wrapper if it appears among the children.
 				if (value != this.BackgroundImage)
 				{
@@ -792,7 +797,10 @@ namespace IxlaRel.OpenGL.UI.Controls
 							this.backgroundImage.Image = value;
 					}
 					else
+					{
+						this.backgroundImage.Dispose();
 						this.backgroundImage = null;
+					}
 					this.SetNeedsRefresh();
 				}
 			}
@@ -2323,7 +2331,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 				return (Point)this.canvas.Invoke(this.getCanvasScreenOrigin);
 			}
 			else
-				return this.canvas.PointToScreen(this.canvas.Location);
+				return this.canvas.PointToScreen(Point.Empty);
 		}
 
 		// a cache for the GetCanvasScreenOrigin delegate created above
