@@ -43,6 +43,7 @@ namespace IxlaRel.OpenGL.UI.Controls
         /// </summary>
         public void AddRange(IEnumerable<FNControl> collection)
         {
+            collection = new List<FNControl>(collection);
             if (owner != null)
             {
                 foreach (FNControl control in collection)
@@ -65,6 +66,7 @@ namespace IxlaRel.OpenGL.UI.Controls
       
         public void InsertRange(int index, IEnumerable<FNControl> collection)
         {
+            collection = new List<FNControl>(collection);
             if (owner != null)
             {
                 foreach (FNControl control in collection)
@@ -91,7 +93,8 @@ namespace IxlaRel.OpenGL.UI.Controls
             bool removed = base.Remove(control);
             if (removed)
             {
-                control.Parent = null;
+                if (control != null)
+                    control.Parent = null;
                 FireListChanged();
             }
             return removed;
@@ -103,7 +106,7 @@ namespace IxlaRel.OpenGL.UI.Controls
         /// </summary>
         public void RemoveAt(int index)
         {
-            if (index >= 0 && index < Count)
+            if (index >= 0 && index < Count && this[index] != null)
                 this[index].Parent = null;
             base.RemoveAt(index);
             FireListChanged();
@@ -114,7 +117,8 @@ namespace IxlaRel.OpenGL.UI.Controls
             // Bounded by both Count and count, so a range that runs past the end clears only the
             // existing items before base.RemoveRange throws.
             for (int ctrlIndex = 0, tmpIndex = index; tmpIndex < Count && ctrlIndex < count; tmpIndex++, ctrlIndex++)
-                this[tmpIndex].Parent = null;
+                if (this[tmpIndex] != null)
+                    this[tmpIndex].Parent = null;
             base.RemoveRange(index, count);
             FireListChanged();
         }
@@ -127,7 +131,7 @@ namespace IxlaRel.OpenGL.UI.Controls
         {
             foreach (var control in this)
             {
-                if (match(control))
+                if (match(control) && control != null)
                     control.Parent = null;
             }
             var removed = base.RemoveAll(match);
@@ -144,7 +148,8 @@ namespace IxlaRel.OpenGL.UI.Controls
             if (Count > 0)
             {
                 foreach (var control in this)
-                    control.Parent = null;
+                    if (control != null)
+                        control.Parent = null;
                 base.Clear();
                 FireListChanged();
             }
