@@ -202,6 +202,7 @@ namespace IxlaRel.OpenGL.UI.Controls
             {
                 // The given list is copied into the existing one, so later changes to the caller's
                 // list are not seen. Passing null clears the line.
+                if (value != null) value = new List<Point>(value);
                 points.Clear();
                 if (value != null)
                 {
