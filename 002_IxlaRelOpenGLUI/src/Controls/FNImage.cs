@@ -396,7 +396,7 @@ namespace IxlaRel.OpenGL.UI.Controls
                             try
                             {
                                 // The pixels stay locked for the colour lookup and the upload. Any
-                                // exception is discarded, and the finally unlocks only if the lock
+                                // exception is logged, and the finally unlocks only if the lock
                                 // returned a pointer.
                                 data = image.LockPixels();
                                 if (insets.IsFull && imageSize.Width - insets.Width == 1 && imageSize.Height - insets.Height == 1)
@@ -404,7 +404,10 @@ namespace IxlaRel.OpenGL.UI.Controls
                                 if (data != IntPtr.Zero)
                                     ImageData = data;
                             }
-                            catch { }
+                            catch (Exception exc)
+                            {
+                                FNLogger.Error("Image: {0}", exc.ToString());
+                            }
                             finally
                             {
                                 if (data != IntPtr.Zero)
@@ -613,8 +616,15 @@ namespace IxlaRel.OpenGL.UI.Controls
         {
             if (FNTexture.IsValid(texture))
             {
+                int fboId;
+                GL.GenFramebuffers(1, out fboId);
+                GL.BindFramebuffer(FramebufferTarget.Framebuffer, fboId);
                 GL.BindTexture(TextureTarget.Texture2D, TextureId);
+                GL.FramebufferTexture2D(FramebufferTarget.Framebuffer, FramebufferAttachment.ColorAttachment0, TextureTarget.Texture2D, TextureId, 0);
                 GL.Clear(ClearBufferMask.ColorBufferBit);
+                GL.FramebufferTexture2D(FramebufferTarget.Framebuffer, FramebufferAttachment.ColorAttachment0, TextureTarget.Texture2D, 0, 0);
+                GL.BindFramebuffer(FramebufferTarget.Framebuffer, 0);
+                GL.DeleteFramebuffers(1, ref fboId);
                 GL.BindTexture(TextureTarget.Texture2D, 0);
             }
         }
