@@ -100,13 +100,20 @@ namespace IxlaRel.OpenGL.UI.Controls
                     bool widthChanged = X == lastFrame.X && Y == lastFrame.Y && Height == lastFrame.Height && Width != lastFrame.Width;
                     if (widthChanged)
                     {
+                        controlArea.Frame = new Rectangle(0, FNList.DefaultPadding, Width, Height - (FNList.DefaultPadding * 2));
+                        contentSize.Width = Width;
+                        if (scrollBar.Visible)
+                        {
+                            contentSize.Width -= scrollBar.Width;
+                            scrollBar.Frame = new Rectangle(contentSize.Width, FNList.DefaultPadding, scrollBar.Width, controlArea.Height);
+                        }
                         foreach (FNControl control in rowControls)
                         {
                             if (!control.Visible)
                             {
                                 break;
                             }
-                            control.Width = Width;
+                            control.Width = contentSize.Width;
                         }
                     }
                     else
@@ -368,7 +375,8 @@ namespace IxlaRel.OpenGL.UI.Controls
                             // The row is shown first, so topRow places it among the row controls
                             // before its control is looked up as selectedRow - topRow.
                             ShowRow(selectedRow);
-                            RowTapped?.Invoke(rowControls[selectedRow - topRow], EventArgs.Empty);
+                            if (topRow != -1)
+                                RowTapped?.Invoke(rowControls[selectedRow - topRow], EventArgs.Empty);
                             input.Handled = true;
                         }
                         break;
@@ -444,7 +452,8 @@ namespace IxlaRel.OpenGL.UI.Controls
         {
             get
             {
-                if ((selectedRow >= 0) && (selectedRow < NumRows))
+                if ((selectedRow >= 0) && (selectedRow < NumRows) && (topRow >= 0) && (selectedRow >= topRow) &&
+                    (selectedRow - topRow < rowControls.Count) && rowControls[selectedRow - topRow].Visible)
                 {
                     // Maps the data row to the reused control that shows it, through the topRow
                     // offset.
@@ -477,7 +486,7 @@ namespace IxlaRel.OpenGL.UI.Controls
                     SelectionChanged?.Invoke(selectedRow != -1 ? rowControls[selectedRow - topRow] : null, EventArgs.Empty);
                 }
             }
-            if ((selectedRow >= 0) && (selectedRow < NumRows) && fireEvent)
+            if ((selectedRow >= 0) && (selectedRow < NumRows) && fireEvent && topRow != -1)
             {
                 row = selectedRow - topRow;
                 // Focus goes to the selected row control only when the selection came from user
