@@ -73,6 +73,11 @@ namespace IxlaRel.OpenGL.UI.Controls
                 canvas.Resized -= canvasResizedHandler;
             }
 
+            if (disposing && items != null)
+            {
+                items.ListChanged -= HandleListChanged;
+            }
+
             items = null;
             subMenu = null;
             itemsControlsList = null;
