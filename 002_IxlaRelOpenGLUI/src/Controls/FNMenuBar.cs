@@ -384,6 +384,10 @@ namespace IxlaRel.OpenGL.UI.Controls
             item.Selected = true;
 
             // unselect all the other items
+            foreach (FNMenuItem barItem in items)
+            {
+                barItem.Selected = (barItem == item);
+            }
             bool showIcons = false;
             foreach (FNMenuItem subItem in item.Items)
             {
