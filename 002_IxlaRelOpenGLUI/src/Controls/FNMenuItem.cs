@@ -246,7 +246,7 @@ namespace IxlaRel.OpenGL.UI.Controls
         /// </summary>
         public override void HandleMouseEnter()
         {
-            if (Enabled)
+            if (Enabled && menu != null)
             {
                 FNMenuItemList itemList;
 
