@@ -61,7 +61,7 @@ namespace IxlaRel.OpenGL.UI.Controls
                 {
                     fullText = newFullText;
                     quickAccessCharIndex = fullText.IndexOf("&");
-                    if (quickAccessCharIndex != -1)
+                    if (quickAccessCharIndex != -1 && quickAccessCharIndex < fullText.Length - 1)
                     {
                         quickAccessChar = Char.ToUpper(fullText[quickAccessCharIndex + 1]);
                         base.Text = fullText.Substring(0, quickAccessCharIndex) + fullText.Substring(quickAccessCharIndex + 1);
