@@ -177,6 +177,8 @@ namespace IxlaRel.OpenGL.UI.Controls
 			messageLabel = null;
 			buttons = null;
 			tappedHandler = null;
+			if (timer != null)
+				timer.Stop();
 			timer = null;
 			base.Dispose(disposing);
 		}
