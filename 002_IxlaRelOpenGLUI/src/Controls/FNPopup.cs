@@ -152,6 +152,10 @@ namespace IxlaRel.OpenGL.UI.Controls
 			titleImage = null;
 			scrollArea = null;
 			canvasResizedHandler = null;
+			if (hideTimer != null) {
+				hideTimer.Stop();
+				hideTimer = null;
+			}
 
 			base.Dispose(disposing);
 		}
