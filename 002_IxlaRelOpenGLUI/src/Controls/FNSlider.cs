@@ -89,7 +89,7 @@ public class FNSlider : FNControl
 				int margin = FNCanvas.Scale(2);
 				int sliderMargin = FNCanvas.Scale(4);
 				float positionDelta = (position - Math.Min(minPosition, maxPosition)) / Math.Abs(maxPosition - minPosition);
-				float edge = (float)edgeOffset / (float)(Width - sliderMargin);
+				float edge = (float)edgeOffset / (float)((horizontal ? Width : Height) - sliderMargin);
 				positionDelta = positionDelta < edge ? edge : positionDelta; 
 				positionDelta = positionDelta > 1.0f - edge ? 1.0f - edge : positionDelta;
 
@@ -557,6 +557,10 @@ public class FNSlider : FNControl
 
 			float newPosition = (float)(touchLocation.Y - halfHigh) * Math.Abs(maxPosition - minPosition) / (Height - thumbImage.Height);
 			position = minPosition < maxPosition ? maxPosition - newPosition : maxPosition + newPosition;
+			if (increment != 1 && position > Math.Min(minPosition, maxPosition) && position < Math.Max(minPosition, maxPosition))
+			{
+				position = (float)(Math.Round(position / increment) * increment);
+			}
 		}
 
 		Refresh(true);
