@@ -410,7 +410,7 @@ namespace IxlaRel.OpenGL.UI.Controls
             else if (centerX + labelWidthDiv2 + DefaultPadding >= titleLabelFrame.Right)
                 titleLabelX = titleLabelFrame.Right - titleLabel.Width - DefaultPadding;
 
-            return new Point(titleLabelX, titleLabelFrame.Y + (titleLabelFrame.Height - titleLabel.Height) / 2 + titleOffsets.Y);
+            return new Point(titleLabelX + titleOffsets.X, titleLabelFrame.Y + (titleLabelFrame.Height - titleLabel.Height) / 2 + titleOffsets.Y);
         }
 
         private Rectangle GetTitleLabelFrame(FNControl control, string backButtonTitle, bool positionControls = false)
@@ -798,7 +798,8 @@ namespace IxlaRel.OpenGL.UI.Controls
         {
             while (stack?.Count > 0)
             {
-                Pop(false);
+                if (Pop(false) == null)
+                    break;
             }
         }
 
@@ -809,7 +810,14 @@ namespace IxlaRel.OpenGL.UI.Controls
                 while (stack.Count > 1)
                 {
                     poppedControl = Top;
-                    Popping?.Invoke(this, new FNStackCancelEventArgs(poppedControl, stack[stack.Count - 2]));
+                    FNStackCancelEventArgs popCancelEventArgs = new FNStackCancelEventArgs(poppedControl, stack[stack.Count - 2]);
+                    Popping?.Invoke(this, popCancelEventArgs);
+                    if (popCancelEventArgs.Cancel)
+                    {
+                        poppedControl = null;
+                        RemoveContainerControls();
+                        break;
+                    }
                     stack.Remove(poppedControl);
                     poppedControl.ContainerInfo.Container = null;
                     RemoveContainerControls();
@@ -824,8 +832,8 @@ namespace IxlaRel.OpenGL.UI.Controls
                 top.Visible = true;
                 top.HasFocus = true;
                 titleLabel.Text = (capitalizeTitle ? top.ContainerInfo.Title.ToUpper() : top.ContainerInfo.Title);
-                backButton.Visible = false;
-                backButton.Title = "";
+                backButton.Visible = (stack.Count > 1 && !top.ContainerInfo.NoBackButton);
+                backButton.Title = (backButton.Visible ? stack[stack.Count - 2].ContainerInfo.BackButtonTitle : "");
                 EndPushPop();
                 SetNeedsRefresh();
             }
@@ -851,6 +859,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 
         private void EndPopOldAnimation(FNAnimation animation)
         {
+            poppedControl = animation.control;
             Remove(animation.control);
             if (Top != null)
             {
