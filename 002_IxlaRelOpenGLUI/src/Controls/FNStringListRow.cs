@@ -41,7 +41,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 
             Label = FNUtils.CreateLabel(canvas, "stringListRowLabel", fontSize, FNTextAutoSize.None, false, false, false);
             Label.Location = new Point(padding, padding);
-            Label.TextColor = Color.Black;
+            Label.TextColor = textColor;
             Add(Label);
         }
 
