@@ -63,8 +63,8 @@ namespace IxlaRel.OpenGL.UI.Controls
 
 		protected bool isOn;
 		/// <summary>
-		/// Minimum control width; when it is larger than the computed width only the control grows,
-		/// and the tracks keep the computed width.
+		/// Minimum control width; when it is larger than the computed width the control and its
+		/// tracks grow to it.
 		/// </summary>
 		protected int fixedWidth;
 
@@ -344,8 +344,9 @@ namespace IxlaRel.OpenGL.UI.Controls
 				height = onThumbBitmap.Height;
 				trackHeight = onBitmap.Height;
 			}
-			// fixedWidth only widens the control; the tracks below keep the computed width.
-			Size = new Size(fixedWidth > width ? fixedWidth : width, height);
+			// fixedWidth widens the control, and the tracks below take the same width.
+			width = fixedWidth > width ? fixedWidth : width;
+			Size = new Size(width, height);
 
 			onTrack.Size = new Size(width, trackHeight);
 			onTrack.Y = (Height - trackHeight) / 2;
