@@ -421,6 +421,7 @@ namespace IxlaRel.OpenGL.UI.Controls
                 // if the tab was the selected one, select another one
                 if (tab == this.selectedTab)
                 {
+                    this.selectedTab = null;
                     if (index >= this.tabs.Count) index--;
 
                     if (index >= 0 && index < this.tabs.Count)
