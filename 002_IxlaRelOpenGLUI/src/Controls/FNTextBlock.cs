@@ -44,6 +44,8 @@ namespace IxlaRel.OpenGL.UI.Controls
 		/// character count.
 		/// </summary>
 		protected FNArraysList arrays = new FNArraysList();
+		// Underline and strike-through arrays, kept apart from the line arrays.
+		protected FNArraysList decorArrays = new FNArraysList();
 		protected FNFontGlyphList glyphs = new FNFontGlyphList();
 		protected List<FNRectangle> rects = new List<FNRectangle>();
 
@@ -65,6 +67,9 @@ namespace IxlaRel.OpenGL.UI.Controls
 				if (arrays != null) {
 					arrays.Destroy();
 				}
+				if (decorArrays != null) {
+					decorArrays.Destroy();
+				}
 				if (glyphs != null) {
 					glyphs.Clear();
 				}
@@ -84,6 +89,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 			if ((needsRefresh | force) && parms != null) {
 				// create the text arrays
 				arrays.Destroy();
+				decorArrays.Destroy();
 				string displayText = text;
 				// Masked text keeps the original length. Example: "abc" with mask '*' and
 				// ClearTextCharacterIndex 2 shows "**c"; an index out of range shows only mask
@@ -109,7 +115,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 					// resized to fit them.
 					arrays.Add(textArrays);
 					if (lineArrays != null) {
-						arrays.Add(lineArrays);
+						decorArrays.Add(lineArrays);
 					}
 					Size = size.ToSize();
 				} else {
@@ -130,7 +136,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 							// only break points and don't force a break.
 							if (parms.Wrap == FNWrapType.Word) {
 								int index2;
-								for (index2 = i - 1; index2 >= index && (text[index2] != ' ' && text[index2] != '\t' && text[index2] != '\n'); index2--) { }
+								for (index2 = i - 1; index2 >= index && (displayText[index2] != ' ' && displayText[index2] != '\t' && displayText[index2] != '\n'); index2--) { }
 								if (index2 >= index) {
 									i = index2 + 1;
 								}
@@ -227,7 +233,8 @@ namespace IxlaRel.OpenGL.UI.Controls
 							arrs.GetRectVertices(start + length, out x1, out y1, out x2, out y2);
 							rect.Width = (int)x1 - rect.X;
 						} else {
-							rect.Width = (int)FNUtils.GetTextWidth(glyphs, GetLineIndex(arrs), (int)arrs.NumRects, 0) - rect.X;
+							float lineX = (parms.Wrap == FNWrapType.None || parms.Wrap == FNWrapType.Ellipsis ? 0 : GetGlyphsX(glyphs, GetLineIndex(arrs), (int)arrs.NumRects));
+							rect.Width = (int)(lineX + FNUtils.GetTextWidth(glyphs, GetLineIndex(arrs), (int)arrs.NumRects, 0)) - rect.X;
 						}
 
 						// create and add the rect
@@ -255,6 +262,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 					textRect.Draw(canvas.ModelViewMatrix);
 				}
 				arrays.Draw(canvas.ModelViewMatrix);
+				decorArrays.Draw(canvas.ModelViewMatrix);
 			}
 		}
 
