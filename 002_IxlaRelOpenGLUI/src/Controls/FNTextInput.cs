@@ -1997,13 +1997,13 @@ namespace IxlaRel.OpenGL.UI.Controls
 			get { return maxLength; }
 			set
 			{
-				// Values below 1 are stored as 0; text longer than the new value is cut and the
-				// caret pulled back within it.
+				// Values below 1 are stored as 0, meaning no limit; otherwise text longer than the
+				// new value is cut and the caret pulled back within it.
 				if (value != maxLength)
 				{
 					maxLength = value > 0 ? value : 0;
 					string text = Text;
-					if (text.Length > maxLength)
+					if (maxLength > 0 && text.Length > maxLength)
 					{
 						Text = text.Remove(maxLength);
 						if (CaretIndex > maxLength)
