@@ -562,7 +562,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 			int y = 0;
 			for (int i = 0; i < nodes.Count && nodes[i] != node; i++)
 			{
-				y += GetNodeHeight(nodes[i]);
+				y += nodes[i].Visible ? GetNodeHeight(nodes[i]) : 0;
 			}
 			return y;
 		}
@@ -574,7 +574,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 			{
 				foreach (FNTreeNode child in node.Nodes)
 				{
-					height += GetNodeHeight(child);
+					height += child.Visible ? GetNodeHeight(child) : 0;
 				}
 			}
 			return height;
