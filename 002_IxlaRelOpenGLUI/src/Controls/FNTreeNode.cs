@@ -51,7 +51,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 		public FNBitmap Icon
 		{
 			get { return icon; }
-			set { SetIcons(value, selectedIcon, disabledIcon); }
+			set { SetIcons(value, selectedIcon == icon ? null : selectedIcon, disabledIcon == icon ? null : disabledIcon); }
 		}
 		
 		public FNBitmap SelectedIcon
