@@ -70,7 +70,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 		public new bool Remove(FNTreeNode node)
 		{
 			bool removed = false;
-			if (node != null)
+			if (node != null && Contains(node))
 			{
 				node.Owner = null;
 				removed = base.Remove(node);
