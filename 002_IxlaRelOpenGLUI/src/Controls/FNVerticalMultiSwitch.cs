@@ -170,7 +170,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 				{
 					settingLocation = true;
 					Point locInCanvas = canvas.CanvasLocation(vmSwitch);
-					int spaceBelow = canvas.Height - locInCanvas.Y - vmSwitch.Height;
+					int spaceBelow = canvas.Height - locInCanvas.Y - vmSwitch.Height - FNCanvas.Scale(10);
 					if (this.ContentSize.Height <= spaceBelow || spaceBelow >= FNVerticalMultiSwitch.DefaultMinSpaceBelow)
 					{
 						// there is enough space below to show the contents
@@ -600,6 +600,9 @@ namespace IxlaRel.OpenGL.UI.Controls
 			set
 			{
 				this.popupScrollArea.Titles = value;
+				int newIndex = (this.index >= 0 && this.index < this.popupScrollArea.NumTitles) ? this.index : 0;
+				this.index = -1;
+				this.Index = newIndex;
 				this.SetNeedsRefresh();
 			}
 		}
@@ -685,9 +688,9 @@ namespace IxlaRel.OpenGL.UI.Controls
 			if (this.IndexChanged != null)
 			{
 				this.IndexChanged(this, EventArgs.Empty);
-				if (this.automationProvider != null)
-					Automation.FNAutoProvEventCreators.RaiseSingleSelectedChange(this.automationProvider);
 			}
+			if (this.automationProvider != null)
+				Automation.FNAutoProvEventCreators.RaiseSingleSelectedChange(this.automationProvider);
 		}
 
 		#endregion
