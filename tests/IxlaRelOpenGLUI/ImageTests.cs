@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -102,7 +103,7 @@ namespace Tests.IxlaRelOpenGLUI
 		}
 
 		[Fact]
-		public void ALinkThatCannotOpenShowsAnErrorAndHelpWithoutARootLoadsNothing()
+		public void ALinkThatCannotOpenShowsAnErrorAndHelpWithoutARootThrows()
 		{
 			fixture.With(c => new FNLink(c, "link", "nowhere", ""), (c, link) =>
 			{
@@ -111,7 +112,7 @@ namespace Tests.IxlaRelOpenGLUI
 				c.HideModal();
 				var help = new FNXmlHelp(c, "help");
 				help.LoadXml(Help);
-				help.LoadXml("<book><section title='x'/></book>");
+				Assert.ThrowsAny<Exception>(() => help.LoadXml("<book><section title='x'/></book>"));
 				Assert.Empty(help.Sections);
 				help.Dispose();
 			});

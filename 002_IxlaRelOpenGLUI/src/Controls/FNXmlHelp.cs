@@ -118,67 +118,43 @@ namespace IxlaRel.OpenGL.UI.Controls
 
 		public void Load(string fileName)
 		{
-			try
-			{
-				this.doc = new XmlDocument();
-				this.doc.XmlResolver = null;
-				this.doc.Load(fileName);
-				this.Load(doc);
-			}
-			catch
-			{
-			}
+			this.doc = new XmlDocument();
+			this.doc.XmlResolver = null;
+			this.doc.Load(fileName);
+			this.Load(doc);
 		}
 
 		public void Load(Stream stream)
 		{
-			try
-			{
-				this.doc = new XmlDocument();
-				this.doc.XmlResolver = null;
-				this.doc.Load(stream);
-				this.Load(doc);
-			}
-			catch
-			{
-			}
+			this.doc = new XmlDocument();
+			this.doc.XmlResolver = null;
+			this.doc.Load(stream);
+			this.Load(doc);
 		}
 
 		public void LoadXml(string xml)
 		{
-			try
-			{
-				this.doc = new XmlDocument();
-				this.doc.XmlResolver = null;
-				this.doc.LoadXml(xml);
-				this.Load(doc);
-			}
-			catch
-			{
-			}
+			this.doc = new XmlDocument();
+			this.doc.XmlResolver = null;
+			this.doc.LoadXml(xml);
+			this.Load(doc);
 		}
 
 		public void Load(XmlDocument doc)
 		{
-			try
+			foreach (var section in sections)
 			{
-				foreach (var section in sections)
-				{
-					this.Remove(section);
-				}
-				this.sections.Clear();
-
-				XmlNode node = doc.SelectSingleNode("help");
-				XmlNodeList nodeList = node.SelectNodes("section");
-				foreach (XmlNode section in nodeList)
-				{
-					var newsection = new FNXmlHelpSection(this, section, this.parms, this.space, null);
-					this.sections.Add(newsection);
-					this.Add(newsection);
-				}
+				this.Remove(section);
 			}
-			catch
+			this.sections.Clear();
+
+			XmlNode node = doc.SelectSingleNode("help");
+			XmlNodeList nodeList = node.SelectNodes("section");
+			foreach (XmlNode section in nodeList)
 			{
+				var newsection = new FNXmlHelpSection(this, section, this.parms, this.space, null);
+				this.sections.Add(newsection);
+				this.Add(newsection);
 			}
 		}
 
