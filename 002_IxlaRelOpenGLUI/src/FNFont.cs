@@ -225,9 +225,14 @@ namespace IxlaRel.OpenGL.UI
 		public static bool Unload(FNFont font)
 		{
 			var status = false;
-			lock (fontCache)
+			FNFontCache cache = fontCache;
+			if (cache == null)
 			{
-				status = fontCache.Unload(font);
+				return status;
+			}
+			lock (cache)
+			{
+				status = cache.Unload(font);
 			}
 			return status;
 		}
@@ -669,13 +674,13 @@ namespace IxlaRel.OpenGL.UI
 							uint secondIndex = firstFace.GetCharIndex(second.unicode);
 							firstFace.GetKerning(secondIndex, firstIndex, FreeType.FTKerningMode.UNFITTED, out FreeType.FTVector kerning);
 							if (kerning.x != 0) {
-								// The raw x value is divided by 4096, and only non-zero values are
-								// stored, so a missing entry means zero.
-								first.kernings[second.unicode] = new FNFontKerning(second.unicode, kerning.x / 64.0f / 64.0f);
+								// The raw x value is in 1/64 pixel units, and only non-zero values
+								// are stored, so a missing entry means zero.
+								first.kernings[second.unicode] = new FNFontKerning(second.unicode, kerning.x / 64.0f);
 							}
 							firstFace.GetKerning(firstIndex, secondIndex, FreeType.FTKerningMode.UNFITTED, out kerning);
 							if (kerning.x != 0) {
-								second.kernings[first.unicode] = new FNFontKerning(first.unicode, kerning.x / 64.0f / 64.0f);
+								second.kernings[first.unicode] = new FNFontKerning(first.unicode, kerning.x / 64.0f);
 							}
 						}
 					}
