@@ -29,6 +29,7 @@ namespace IxlaRel.OpenGL.UI
 		/// </summary>
 		static StreamWriter			writer = null;
 		static FNLoggingLevel		logLevel = FNLoggingLevel.Verbose;
+		static readonly object		writeLock = new object();
 		
 		//	Support method to open a file for writing
 		
@@ -88,9 +89,9 @@ namespace IxlaRel.OpenGL.UI
 		{
 			try {
 				if (IsOpen) {
-					// Writers lock on the writer object itself, so Close waits for a write in
+					// Writers lock on a shared lock object, so Close waits for a write in
 					// progress.
-					lock (writer) {
+					lock (writeLock) {
 						writer.Close();
 						writer = null;
 					}
@@ -124,7 +125,7 @@ namespace IxlaRel.OpenGL.UI
 					// unmatched braces make string.Format throw and the entry is dropped.
 					string msg = string.Format(timestamp + " - " + message, parms);
 					
-					lock (writer)
+					lock (writeLock)
 					{
 						writer.WriteLine(msg);
 
