@@ -44,7 +44,7 @@ namespace IxlaRel.OpenGL.UI
 		/// </summary>
 		private PointF v0;
 		/// <summary>
-		/// Deceleration per axis, with its sign opposite to the starting velocity.
+		/// Deceleration per axis, with its sign opposite to the starting velocity, or 0 where that velocity is 0.
 		/// </summary>
 		private PointF a;
 		
@@ -113,20 +113,24 @@ namespace IxlaRel.OpenGL.UI
 		private static PointF CalculateAcceleration(Size canvasSize, PointF v)
 		{
 			PointF a = new PointF(canvasSize.Width*ACCELERATION_FACTOR, canvasSize.Height*ACCELERATION_FACTOR);
-			// Velocity 0 or below gets a positive deceleration component.
+			// Velocity below 0 gets a positive deceleration component; velocity 0 gets none.
 			if (v.X > 0) {
 				a.X = -a.X;
+			} else if (v.X == 0) {
+				a.X = 0;
 			}
 			if (v.Y > 0) {
 				a.Y = -a.Y;
+			} else if (v.Y == 0) {
+				a.Y = 0;
 			}
 			return a;
 		}
 		
 		private static float CalculateVelocity(float v0, float a, float t)
 		{
-			// With v0 = 1000, a = -12000 and t = 0.032 the result is 1000 - 192 = 808.
-			return v0 + a*t/2;
+			// With v0 = 1000, a = -12000 and t = 0.032 the result is 1000 - 384 = 616.
+			return v0 + a*t;
 		}
 		
 		private static PointF CalculateVelocity(PointF v0, PointF a, float t)
