@@ -773,7 +773,7 @@ namespace IxlaRel.OpenGL.UI
         {
             float hue = color.GetHue() / 360;   // Hue, values between 0-360
             float saturation = color.GetSaturation();
-            float lightness = color.GetBrightness() * 1.3f;
+            float lightness = Math.Min(color.GetBrightness() * 1.3f, 1.0f);
 
             double red = 0, green = 0, blue = 0;
 
