@@ -140,21 +140,22 @@ namespace IxlaRel.OpenGL.UI.Settings
 
         private void HandleTextInputChanged(object sender, EventArgs e)
         {
-            Int32 val;
-            bool parsed = Int32.TryParse(TextInput.Text, out val);
+            float val = 0;
+            string shown = GetPositionString != null ? GetPositionString(Slider.Position) : Slider.Position.ToString("n2");
+            bool parsed = TextInput.Text != shown && float.TryParse(TextInput.Text, out val);
             if (parsed)
             {
-                if((int)val < slider.MinPosition)
+                if(val < slider.MinPosition)
                 {
-                    val =(int) slider.MinPosition;
+                    val = slider.MinPosition;
                 }
-                else if((int)val > slider.MaxPosition)
+                else if(val > slider.MaxPosition)
                 {
-                    val = (int)slider.MaxPosition;
+                    val = slider.MaxPosition;
                 }
-                if (Slider.Position != (int)val)
+                if (Slider.Position != val)
                 {
-                    Slider.Position = (int)val;
+                    Slider.Position = val;
                 }
                 
                 SetText();
