@@ -38,6 +38,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 		{
 			if (collection != null)
 			{
+				collection = new List<FNTreeNode>(collection);
 				foreach (FNTreeNode node in collection)
 				{
 					node.Owner = owner;
@@ -59,6 +60,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 		{
 			if (collection != null)
 			{
+				collection = new List<FNTreeNode>(collection);
 				foreach (FNTreeNode node in collection)
 				{
 					node.Owner = owner;
