@@ -364,16 +364,16 @@ namespace IxlaRel.OpenGL.UI.Controls
 							loc = canvas.CanvasLocation(titleBackground);
 							Point currLoc = new Point(loc.X + touch.Location.X, loc.Y + touch.Location.Y);
 							int newX = X + currLoc.X - lastLocation.X;
-							if (newX < canvas.Location.X)
-								newX = canvas.Location.X;
-							int rightEdge = canvas.Location.X + canvas.Width;
+							if (newX < 0)
+								newX = 0;
+							int rightEdge = canvas.Width;
 							if (newX + Width > rightEdge)
 								newX = rightEdge - Width;
 
 							int newY = Y + currLoc.Y - lastLocation.Y;
-							if (newY < canvas.Location.Y)
-								newY = canvas.Location.Y;
-							int bottomEdge = canvas.Location.Y + canvas.Height;
+							if (newY < 0)
+								newY = 0;
+							int bottomEdge = canvas.Height;
 							if (newY + Height > bottomEdge)
 								newY = bottomEdge - Height;
 							Location = new Point(newX, newY);
