@@ -42,8 +42,6 @@ namespace IxlaRel.OpenGL.UI.Automation
 
             if (propertyId == AutomationElementIdentifiers.IsSelectionPatternAvailableProperty.Id)
                 value = true;
-            else if (propertyId == AutomationElementIdentifiers.IsExpandCollapsePatternAvailableProperty.Id)
-                value = true;
             else
                 value = base.GetPropertyValue(propertyId);
 
@@ -57,8 +55,7 @@ namespace IxlaRel.OpenGL.UI.Automation
         /// <returns>Pattern object if supported, null otherwise.</returns>
         public override object GetPatternProvider(int patternId)
         {
-            return (patternId == ExpandCollapsePatternIdentifiers.Pattern.Id ||
-                    patternId == SelectionPatternIdentifiers.Pattern.Id) ? this : base.GetPatternProvider(patternId);
+            return patternId == SelectionPatternIdentifiers.Pattern.Id ? this : base.GetPatternProvider(patternId);
         }
 
         /// <summary>
