@@ -149,6 +149,7 @@ namespace IxlaRel.OpenGL.UI.Controls
             {
                 RemoveItems();
             }
+            hoverTimer.Stop();
             menuControl = null;
             parentItem = null;
 
