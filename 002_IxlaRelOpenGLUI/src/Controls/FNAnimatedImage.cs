@@ -96,6 +96,12 @@ namespace IxlaRel.OpenGL.UI.Controls
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            Stop();
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// Creates an animated image from an image containing multiple frames of an animation.
         /// </summary>
