@@ -192,6 +192,12 @@ namespace IxlaRel.OpenGL.UI.Controls
                 canvas.Resized -= canvasResizedHandler;
             }
 
+            if (disposing && items != null)
+            {
+                items.ListChanged -= UpdateItemColors;
+                items.ListChanged -= HandleListChanged;
+            }
+
             items = null;
             canvasResizedHandler = null;
             itemTappedHandler = null;
