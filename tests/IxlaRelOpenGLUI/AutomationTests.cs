@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
+using System.Threading;
 using System.Windows.Automation;
 using System.Windows.Automation.Provider;
 using IxlaRel.OpenGL.UI;
@@ -79,6 +82,37 @@ namespace Tests.IxlaRelOpenGLUI
 				var slide = (IRangeValueProvider)provider.Navigate(NavigateDirection.NextSibling).GetPatternProvider(RangeValuePatternIdentifiers.Pattern.Id);
 				slide.SetValue(50);
 				Assert.Equal(5f, slider.Position, 3);
+			});
+		}
+
+		[Fact]
+		public void ProvidersScrollDownOnAnIncrementReadADateMonthFirstAndKeepTextRangesWithinTheText()
+		{
+			FNScrollArea area = null; FNDate date = null; FNTextInput input = null;
+			fixture.With(c =>
+			{
+				var box = new FNControl(c, "box", new Rectangle(0, 0, 500, 400), Color.Gray);
+				box.Add(area = new FNScrollArea(c, "area", new Rectangle(0, 0, 200, 100)) { ContentSize = new Size(180, 1000) });
+				box.Add(date = new FNDate(c, "date") { Location = new Point(210, 0) });
+				box.Add(input = new FNTextInput(c, "input", "abxyz") { Frame = new Rectangle(0, 150, 200, 30) });
+				return box;
+			}, (c, box) =>
+			{
+				var found = new Dictionary<string, IRawElementProviderFragment>();
+				Walk(c.AutomationProviderRoot, found);
+				((IScrollProvider)found["area"].GetPatternProvider(ScrollPatternIdentifiers.Pattern.Id)).Scroll(ScrollAmount.NoAmount, ScrollAmount.SmallIncrement);
+				Assert.True(area.ContentOffset.Y > 0, "an increment did not scroll down");
+
+				CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+				try { ((IValueProvider)found["date"].GetPatternProvider(ValuePatternIdentifiers.Pattern.Id)).SetValue("03/04/2024"); }
+				finally { Thread.CurrentThread.CurrentCulture = culture; }
+				Assert.Equal(new DateTime(2024, 3, 4), date.Date.Date);
+
+				ITextRangeProvider range = ((ITextProvider)found["input"].GetPatternProvider(TextPatternIdentifiers.Pattern.Id)).DocumentRange;
+				Assert.NotNull(range.FindText("ab", true, false));
+				input.Text = "ab";
+				Assert.Equal("ab", range.GetText(-1));
 			});
 		}
 	}

@@ -223,6 +223,52 @@ namespace Tests.IxlaRelOpenGLUI
 		}
 
 		[Fact]
+		public void AStackContainerStopsPopToRootAndPopAllAtACancelledPop()
+		{
+			FNControl second = null;
+			fixture.With(c =>
+			{
+				var stack = new FNStackContainer(c, "stack") { Size = new Size(400, 300) };
+				stack.Push(Page(c, "first"), false);
+				stack.Push(second = Page(c, "second"), false);
+				stack.Push(Page(c, "third"), false);
+				return stack;
+			}, (c, stack) =>
+			{
+				int pops = 0;
+				stack.Popping += (s, e) => { Assert.True(++pops < 10, "PopAll keeps retrying a cancelled pop"); e.Cancel = e.FromControl == second; };
+				stack.PopToRoot();
+				Assert.Same(second, stack.Top);
+				Assert.True(stack.BackButton.Visible);
+				stack.PopAll();
+				Assert.Same(second, stack.Top);
+			});
+		}
+
+		[Fact]
+		public void AListGivesNoRowControlForASelectionScrolledAwayAndTakesKeysBeforeItsLayout()
+		{
+			fixture.With(c => new FNStringList(c, "list", new Rectangle(0, 0, 200, 200)), (c, list) =>
+			{
+				for (int i = 0; i < 50; i++)
+					list.Strings.Add("row " + i);
+				list.Refresh(true);
+				list.SelectedRow = 0;
+				Point p = c.CanvasLocation(list);
+				for (int i = 0; i < 20; i++)
+					c.HandleMouseInput(new FNMouseInput(FNInputAction.Wheel, FNMouseButton.None, new Point(p.X + 50, p.Y + 50), 0, -120, FNKeyModifiers.None));
+				Assert.Null(list.SelectedRowControl);
+			});
+			fixture.With(c => new FNStringList(c, "list", Rectangle.Empty), (c, list) =>
+			{
+				list.Strings.AddRange(new[] { "a", "b", "c" });
+				list.HasFocus = true;
+				Key(c, FNKeyCode.Home);
+				Assert.Equal(0, list.SelectedRow);
+			});
+		}
+
+		[Fact]
 		public void ControlTabStepsThroughTheTabsAndWrapsBothWays()
 		{
 			FNControl one = null;

@@ -167,7 +167,7 @@ namespace Tests.IxlaRelOpenGLUI
 		}
 
 		[Fact]
-		public void AMessageTimesOutWithItsDefaultAnswer()
+		public void AMessageTimesOutWithItsDefaultAnswerUnlessHiddenFirst()
 		{
 			FNMessage msg = null;
 			Steps(c => msg = Ask(c, 0.2), c =>
@@ -175,6 +175,11 @@ namespace Tests.IxlaRelOpenGLUI
 				Pump(() => answer != null);
 				Assert.Equal("ok", answer);
 				Assert.False(Shown(c, msg));
+				answer = null;
+				Ask(c, 0.2);
+				c.HideAllModals();
+				Pump(() => answer != null);
+				Assert.Null(answer);
 			});
 		}
 

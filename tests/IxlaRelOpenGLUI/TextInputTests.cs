@@ -133,6 +133,18 @@ namespace Tests.IxlaRelOpenGLUI
 		}
 
 		[Fact]
+		public void AMaxLengthCutsTheTextAndZeroLiftsTheLimitWithoutClearingIt()
+		{
+			Edit(c => new FNTextInput(c, "input", "hello"), (c, t) =>
+			{
+				t.MaxLength = 3;
+				Assert.Equal("hel", t.Text);
+				t.MaxLength = 0;
+				Assert.Equal("hel", t.Text);
+			});
+		}
+
+		[Fact]
 		public void NumberInputsRefuseNonDigitsAndMisplacedSigns()
 		{
 			Edit(c => new FNIntInput(c, "int") { Text = "" }, (c, t) =>

@@ -82,6 +82,11 @@ namespace Tests.IxlaRelOpenGLUI
 				Assert.Equal(1, m.Index);
 				c.FocusControl = null;
 			});
+			fixture.With(c => new FNVerticalMultiSwitch(c, "vertical", new[] { "A", "B", "C" }) { Index = 2 }, (c, v) =>
+			{
+				v.Titles = new[] { "X", "Y" };
+				Assert.Equal(0, v.Index);
+			});
 			fixture.With(c => new FNCheckbox(c, "check", "C") { Enabled = false }, (c, b) =>
 			{
 				CanvasFixture.Tap(c, b);
