@@ -14,7 +14,7 @@ namespace FENRALIX
     [DesignerSerializer(typeof(LFileSerializer), typeof(CodeDomSerializer))]
     [System.ComponentModel.DesignerAttribute(typeof(FENRALIX.LFileDesigner))]
     [System.ComponentModel.ToolboxItemAttribute(true)]
-    [System.Drawing.ToolboxBitmapAttribute(typeof(SomeClass), "FENRALIX.LFile.bmp")]
+    [System.Drawing.ToolboxBitmapAttribute(typeof(ToolboxBitmapAnchor), "FENRALIX.LFile.bmp")]
     public unsafe partial class LFile : System.Windows.Forms.Control
     {
         #region Private Display Interface

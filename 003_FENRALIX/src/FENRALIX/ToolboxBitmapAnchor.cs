@@ -4,7 +4,7 @@ using System.ComponentModel.Design.Serialization;
 
 
 namespace FENRALIX {
-    class SomeClass : Control {
+    class ToolboxBitmapAnchor : Control {
 
 
         public int dummy () {
