@@ -411,10 +411,10 @@ namespace IxlaRel.OpenGL.UI
 					}
 
 					// set text input control's selection state, and move its caret
-					int index1 = LeftAnchor.Index;
-					int index2 = RightAnchor.Index;
-					int length = index2 - index1;
-					textInput.SetSelected(index1, length);
+					int leftIndex = LeftAnchor.Index;
+					int rightIndex = RightAnchor.Index;
+					int length = rightIndex - leftIndex;
+					textInput.SetSelected(leftIndex, length);
 					textInput.CaretIndex = anchor.Index;
 				}
 				else if (!selecting && !HasSelection)

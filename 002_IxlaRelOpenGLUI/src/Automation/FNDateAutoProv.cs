@@ -49,8 +49,8 @@ namespace IxlaRel.OpenGL.UI.Automation
 			RunOnCanvas(() =>
 			{
 				string val = value;
-				Regex YearMonthDay = new Regex(@"\d{2}/\d{2}/\d{4}");
-				if (YearMonthDay.IsMatch(val))
+				Regex monthDayYear = new Regex(@"\d{2}/\d{2}/\d{4}");
+				if (monthDayYear.IsMatch(val))
 				{
 					DateTime dateTime;
 					try

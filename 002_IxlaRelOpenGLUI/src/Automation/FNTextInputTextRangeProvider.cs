@@ -206,13 +206,13 @@ namespace IxlaRel.OpenGL.UI.Automation
 			if (!String.IsNullOrEmpty(text) && !String.IsNullOrEmpty(doText))
 			{
 				doText = (ignoreCase ? doText.ToLower() : doText);
-				string text2 = (ignoreCase ? text.ToLower() : text);
+				string searchText = (ignoreCase ? text.ToLower() : text);
 				int index = 0;
 				if (backward)
-					index = (RangeEnd > RangeStart ? doText.LastIndexOf(text2, RangeEnd - 1, RangeEnd - RangeStart) : -1);
+					index = (RangeEnd > RangeStart ? doText.LastIndexOf(searchText, RangeEnd - 1, RangeEnd - RangeStart) : -1);
 				else
-					index = doText.IndexOf(text2, RangeStart, RangeEnd - RangeStart);
-				range = (index != -1 ? new FNTextInputTextRangeProvider(TextInput, textInputAutomationProvider, index, index + text2.Length) : null);
+					index = doText.IndexOf(searchText, RangeStart, RangeEnd - RangeStart);
+				range = (index != -1 ? new FNTextInputTextRangeProvider(TextInput, textInputAutomationProvider, index, index + searchText.Length) : null);
 			}
 			return range;
 		}

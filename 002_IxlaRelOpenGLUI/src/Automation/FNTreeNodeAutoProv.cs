@@ -141,13 +141,13 @@ namespace IxlaRel.OpenGL.UI.Automation
                 case NavigateDirection.NextSibling:
                     if (node.Owner != null)
                     {
-                        int index1 = node.Owner.Nodes.IndexOf(node);
-                        return index1 >= 0 && index1 < node.Owner.Nodes.Count - 1 ? node.Owner.Nodes[index1 + 1].AutomationProvider : null;
+                        int index = node.Owner.Nodes.IndexOf(node);
+                        return index >= 0 && index < node.Owner.Nodes.Count - 1 ? node.Owner.Nodes[index + 1].AutomationProvider : null;
                     }
                     else
                     {
-                        int index2 = parentTree.Nodes.IndexOf(node);
-                        return index2 >= 0 && index2 < parentTree.Nodes.Count - 1 ? parentTree.Nodes[index2 + 1].AutomationProvider : null;
+                        int index = parentTree.Nodes.IndexOf(node);
+                        return index >= 0 && index < parentTree.Nodes.Count - 1 ? parentTree.Nodes[index + 1].AutomationProvider : null;
                     }
 
                 case NavigateDirection.Parent:
@@ -156,13 +156,13 @@ namespace IxlaRel.OpenGL.UI.Automation
                 case NavigateDirection.PreviousSibling:
                     if (node.Owner != null)
                     {
-                        int index1 = node.Owner.Nodes.IndexOf(node);
-                        return index1 > 0 && index1 < node.Owner.Nodes.Count ? node.Owner.Nodes[index1 - 1].AutomationProvider : null;
+                        int index = node.Owner.Nodes.IndexOf(node);
+                        return index > 0 && index < node.Owner.Nodes.Count ? node.Owner.Nodes[index - 1].AutomationProvider : null;
                     }
                     else
                     {
-                        int index2 = parentTree.Nodes.IndexOf(node);
-                        return index2 > 0 && index2 < parentTree.Nodes.Count ? parentTree.Nodes[index2 - 1].AutomationProvider : null;
+                        int index = parentTree.Nodes.IndexOf(node);
+                        return index > 0 && index < parentTree.Nodes.Count ? parentTree.Nodes[index - 1].AutomationProvider : null;
                     }
             }
 

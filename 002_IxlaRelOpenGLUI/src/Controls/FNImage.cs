@@ -679,8 +679,8 @@ namespace IxlaRel.OpenGL.UI.Controls
             {
                 var location = canvas.CanvasLocation(this);
                 var size = new Size((int)(imageSize.Width * zoom), (int)(imageSize.Height * zoom));
-                var location2 = new Point(location.X + (Width - size.Width) / 2, location.Y + (Height - size.Height) / 2);
-                return new Rectangle(location2, size);
+                var centeredLocation = new Point(location.X + (Width - size.Width) / 2, location.Y + (Height - size.Height) / 2);
+                return new Rectangle(centeredLocation, size);
             }
         }
 

@@ -135,10 +135,10 @@ namespace IxlaRel.OpenGL.UI.Controls
 							// with none found it breaks at the overflowing glyph. Newlines are
 							// only break points and don't force a break.
 							if (parms.Wrap == FNWrapType.Word) {
-								int index2;
-								for (index2 = i - 1; index2 >= index && (displayText[index2] != ' ' && displayText[index2] != '\t' && displayText[index2] != '\n'); index2--) { }
-								if (index2 >= index) {
-									i = index2 + 1;
+								int breakIndex;
+								for (breakIndex = i - 1; breakIndex >= index && (displayText[breakIndex] != ' ' && displayText[breakIndex] != '\t' && displayText[breakIndex] != '\n'); breakIndex--) { }
+								if (breakIndex >= index) {
+									i = breakIndex + 1;
 								}
 							}
 							// Ensures progress when the break point falls on the line start.
@@ -430,12 +430,12 @@ namespace IxlaRel.OpenGL.UI.Controls
 		private float GetGlyphsX(FNFontGlyphList glyphs, int start, int count)
 		{
 			// get the width of the glyphs
-			FNFontGlyphList glyphs2 = new FNFontGlyphList();
+			FNFontGlyphList lineGlyphs = new FNFontGlyphList();
 			for (int i = 0; i < count; i++) {
-				glyphs2.Add(glyphs[start + i]);
+				lineGlyphs.Add(glyphs[start + i]);
 			}
 			int posDescender;
-			Size size = parms.Font.StringSize(glyphs2, out posDescender);
+			Size size = parms.Font.StringSize(lineGlyphs, out posDescender);
 
 			// get the x location
 			float x = ((parms.Alignment & FNTextAlignment.Left) != 0 ? 0 : ((parms.Alignment & FNTextAlignment.Right) != 0 ? Width - size.Width : (Width - size.Width)/2));

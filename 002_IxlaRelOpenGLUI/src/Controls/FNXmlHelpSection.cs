@@ -40,11 +40,11 @@ namespace IxlaRel.OpenGL.UI.Controls
 
             // create the title label
             int x = 0;
-            if (sectionNode.Attributes.GetNamedItem("title") is System.Xml.XmlNode node2)
+            if (sectionNode.Attributes.GetNamedItem("title") is System.Xml.XmlNode titleNode)
             {
                 // The title is the first child added, so it always sits at Y 0 above everything
                 // else.
-                titleLabel = FNUtils.CreateLabel(canvas, "titleLabel", node2.Value, FNFont.DefaultTitleFontSize, true);
+                titleLabel = FNUtils.CreateLabel(canvas, "titleLabel", titleNode.Value, FNFont.DefaultTitleFontSize, true);
                 titleLabel.TextColor = help.TitleColor;
                 titleLabel.X = x;
                 Add(titleLabel);
@@ -221,8 +221,8 @@ namespace IxlaRel.OpenGL.UI.Controls
                     Add(list[num++]);
                     // The label is added before the blocks, which lets Refresh put the number on
                     // the first line of the item.
-                    FNTextBlockList textBlockList2 = CreateBlocks(x, node.InnerText);
-                    textBlockList.AddRange(textBlockList2);
+                    FNTextBlockList itemBlocks = CreateBlocks(x, node.InnerText);
+                    textBlockList.AddRange(itemBlocks);
                 }
                 else if (node.Name == "ol")
                 {
