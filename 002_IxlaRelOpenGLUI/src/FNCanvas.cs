@@ -1360,7 +1360,7 @@ namespace IxlaRel.OpenGL.UI
 			shaderVersion = GL.GetString(StringName.ShadingLanguageVersion);
 			FNLogger.Debug("Shader: " + rendererName + " - " + shaderVersion);
 
-			FNResLoaderBase loader = (FNResLoaderBase)FNRes.Loader;
+			FNResLoaderBase loader = FNRes.Loader;
 			FNLogger.Debug("Loader: " + loader.DpiName + "," + loader.DPI + "," + loader.Scale);
 
 			initFlags |= FNInitFlags.Loaded;
@@ -1605,12 +1605,12 @@ namespace IxlaRel.OpenGL.UI
 
 		public float ScaleFactor
 		{
-			get { return ((FNResLoaderBase)FNRes.Loader).Scale; }
+			get { return FNRes.Loader.Scale; }
 		}
 
 		public float RealScaleFactor
 		{
-			get { return ((FNResLoaderBase)FNRes.Loader).RealScale; }
+			get { return FNRes.Loader.RealScale; }
 		}
 
 		/// <summary>
@@ -1620,7 +1620,7 @@ namespace IxlaRel.OpenGL.UI
 		/// <returns></returns>
 		public static int Scale(int coord)
 		{
-			return (int)((float)coord * ((FNResLoaderBase)FNRes.Loader).Scale);
+			return (int)((float)coord * FNRes.Loader.Scale);
 		}
 
 		/// <summary>
@@ -1630,7 +1630,7 @@ namespace IxlaRel.OpenGL.UI
 		/// <returns></returns>
 		public static float Scale(float coord)
 		{
-			return (float)coord * ((FNResLoaderBase)FNRes.Loader).Scale;
+			return coord * FNRes.Loader.Scale;
 		}
 		#endregion
 		#region Resolution
@@ -1639,7 +1639,7 @@ namespace IxlaRel.OpenGL.UI
 		{
 			get
 			{
-				return ((FNResLoaderBase)FNRes.Loader).DpiName;
+				return FNRes.Loader.DpiName;
 			}
 		}
 
@@ -1647,7 +1647,7 @@ namespace IxlaRel.OpenGL.UI
 		{
 			get
 			{
-				return ((FNResLoaderBase)FNRes.Loader).DPI;
+				return FNRes.Loader.DPI;
 			}
 		}
 
@@ -1655,7 +1655,7 @@ namespace IxlaRel.OpenGL.UI
 		{
 			get
 			{
-				return ((FNResLoaderBase)FNRes.Loader).RealDPI;
+				return FNRes.Loader.RealDPI;
 			}
 		}
 

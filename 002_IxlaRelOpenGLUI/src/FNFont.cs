@@ -169,7 +169,7 @@ namespace IxlaRel.OpenGL.UI
 				fontPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "Fonts");
 				// Cache holds 25 fonts; an idle font may be evicted after 2 seconds, and is always
 				// evicted after 600 seconds.
-				fontCache = new FNFontCache(25, 2, 600);
+				fontCache = new FNFontCache(FNFontCache.DEFAULT_CACHE_SIZE, FNFontCache.DEFAULT_MIN_AGE_SECONDS, FNFontCache.DEFAULT_MAX_AGE_SECONDS);
 
 				if (canvas != null)
 				{
@@ -582,7 +582,7 @@ namespace IxlaRel.OpenGL.UI
 						FreeType.FTGlyphSlot slot = face.Glyph;
 						if (slot.bitmap.buffer != IntPtr.Zero && slot.bitmap.width > 0 && slot.bitmap.rows > 0)
 						{
-							entry.Value.regionSet = Atlas.SetRegion(entry.Value.region, slot.bitmap.buffer, (int)slot.bitmap.pitch);
+							entry.Value.regionSet = Atlas.SetRegion(entry.Value.region, slot.bitmap.buffer, slot.bitmap.pitch);
 						}
 						else
 						{
@@ -628,7 +628,7 @@ namespace IxlaRel.OpenGL.UI
 				{
 					// For a 30-byte-wide LCD bitmap at depth 3, the region is 10 pixels wide.
 					region = Atlas.CreateRegion((int)(slot.bitmap.width / Atlas.Depth), (int)slot.bitmap.rows);
-					regionSet = Atlas.SetRegion(region, slot.bitmap.buffer, (int)slot.bitmap.pitch);
+					regionSet = Atlas.SetRegion(region, slot.bitmap.buffer, slot.bitmap.pitch);
 				}
 				else
 				{
@@ -743,7 +743,7 @@ namespace IxlaRel.OpenGL.UI
 			}
 			underhang = (int)fontLowestPixel;
 			size.Width = (float)Math.Ceiling(size.Width);
-			size.Height = size.Height + (float)fontLowestPixel;
+			size.Height = size.Height + fontLowestPixel;
 			// The first measurement of a face replaces the default preload string with the two
 			// characters that set the extremes. This can throw if FaceName has no entry, which
 			// Initialize adds before it measures.

@@ -48,20 +48,19 @@ namespace IxlaRel.OpenGL.UI.Automation
 		{
 			RunOnCanvas(() =>
 			{
-				string val = value;
 				Regex monthDayYear = new Regex(@"\d{2}/\d{2}/\d{4}");
-				if (monthDayYear.IsMatch(val))
+				if (monthDayYear.IsMatch(value))
 				{
 					DateTime dateTime;
 					try
 					{
-						dateTime = Convert.ToDateTime(val, CultureInfo.InvariantCulture);
+						dateTime = Convert.ToDateTime(value, CultureInfo.InvariantCulture);
 					}
 					catch (FormatException)
 					{
-						int year = int.Parse(val.Substring(6));
-						int month = int.Parse(val.Substring(0, 2));
-						int day = int.Parse(val.Substring(3, 2));
+						int year = int.Parse(value.Substring(6));
+						int month = int.Parse(value.Substring(0, 2));
+						int day = int.Parse(value.Substring(3, 2));
 						month = Math.Max(month, 1);
 						month = Math.Min(month, 12);
 						int DaysInMonth = DateTime.DaysInMonth(year, month);

@@ -131,14 +131,14 @@ namespace IxlaRel.OpenGL.UI.Controls
                         int imgSourceW = imageSize.Width - insets.Left - insets.Right;
                         int imgSourceH = imageSize.Height - insets.Top - insets.Bottom;
 
-                        int numW = (int)(w / imgSourceW);
+                        int numW = w / imgSourceW;
                         if (w % imgSourceW != 0)
                             numW++;
                         // w goes negative when the control is narrower than its left and right
                         // insets together.
                         if (numW < 0)
                             numW = 0;
-                        int numH = (int)(h / imgSourceH);
+                        int numH = h / imgSourceH;
                         if (h % imgSourceH != 0)
                             numH++;
                         if (numH < 0)
@@ -249,10 +249,10 @@ namespace IxlaRel.OpenGL.UI.Controls
                     {
                         // Rounded-up counts: a Width of 100 with an image 30 wide gives 4 columns,
                         // and the last column reaches 120, past the control's edge.
-                        int numH = (int)(Height / imageSize.Height);
+                        int numH = Height / imageSize.Height;
                         if (Height % imageSize.Height != 0)
                             numH++;
-                        int numW = (int)(Width / imageSize.Width);
+                        int numW = Width / imageSize.Width;
                         if (Width % imageSize.Width != 0)
                             numW++;
                         arrays.AllocRects(numH * numW);

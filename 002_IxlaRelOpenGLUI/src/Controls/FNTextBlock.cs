@@ -438,8 +438,7 @@ namespace IxlaRel.OpenGL.UI.Controls
 			Size size = parms.Font.StringSize(lineGlyphs, out posDescender);
 
 			// get the x location
-			float x = ((parms.Alignment & FNTextAlignment.Left) != 0 ? 0 : ((parms.Alignment & FNTextAlignment.Right) != 0 ? Width - size.Width : (Width - size.Width)/2));
-			return x;
+			return ((parms.Alignment & FNTextAlignment.Left) != 0 ? 0 : ((parms.Alignment & FNTextAlignment.Right) != 0 ? Width - size.Width : (Width - size.Width)/2));
 		}
 
 		public int CalculateOverflowTextWidth(int maxWidth)

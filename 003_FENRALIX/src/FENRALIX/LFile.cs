@@ -2387,9 +2387,9 @@ namespace FENRALIX
                 Graphics g = pe.Graphics;
 
                 IntPtr instance = Marshal.GetHINSTANCE(myAssembly.GetModules(false)[0]);
-                IntPtr sample = new IntPtr((void*)(PPPCore.LoadImageA(instance, new IntPtr((int)101),
+                IntPtr sample = new IntPtr((void*)(PPPCore.LoadImageA(instance, new IntPtr(101),
                          0, 0, 0, 0)));
-                Bitmap image = Bitmap.FromHbitmap((IntPtr)sample);
+                Bitmap image = Bitmap.FromHbitmap(sample);
                 Color myColor = image.GetPixel(0, 0);
                 image.MakeTransparent(myColor);
 

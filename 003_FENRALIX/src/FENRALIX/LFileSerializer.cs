@@ -12,9 +12,8 @@ namespace FENRALIX {
             manager.GetSerializer(typeof(LFile).BaseType,
             typeof(CodeDomSerializer)) as CodeDomSerializer;
 
-            object baseComponent = baseClassSerializer.Deserialize(
+            return baseClassSerializer.Deserialize(
             manager, codeDomObject);
-            return baseComponent;
         }
 
     }

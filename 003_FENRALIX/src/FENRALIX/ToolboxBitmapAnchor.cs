@@ -8,8 +8,7 @@ namespace FENRALIX {
 
 
         public int dummy () {
-            int value = 1;
-            return value;
+            return 1;
         }
     }
 }
