@@ -57,8 +57,7 @@ namespace IxlaRel.OpenGL.UI.Automation
 		{
 			get
 			{
-				FNScrollBar scrollBar = scrollArea.HorizontalScrollBar;
-				return (scrollBar != null && scrollBar.MaxPosition != scrollBar.MinPosition) ? (100.0f * (scrollBar.Position - Math.Min(scrollBar.MaxPosition, scrollBar.MinPosition))) / Math.Abs(scrollBar.MaxPosition - scrollBar.MinPosition) : 0;
+				return ScrollPercent(scrollArea.HorizontalScrollBar);
 			}
 		}
 
@@ -66,9 +65,14 @@ namespace IxlaRel.OpenGL.UI.Automation
 		{
 			get
 			{
-				FNScrollBar scrollBar = scrollArea.VerticalScrollBar;
-				return (scrollBar != null && scrollBar.MaxPosition != scrollBar.MinPosition) ? (100.0f * (scrollBar.Position - Math.Min(scrollBar.MaxPosition, scrollBar.MinPosition))) / Math.Abs(scrollBar.MaxPosition - scrollBar.MinPosition) : 0;
+				return ScrollPercent(scrollArea.VerticalScrollBar);
 			}
+		}
+
+		// The inverse of SetScrollPercent: the position's share of the bar's range, 0 for no bar or no range.
+		static double ScrollPercent(FNScrollBar scrollBar)
+		{
+			return (scrollBar != null && scrollBar.MaxPosition != scrollBar.MinPosition) ? (100.0f * (scrollBar.Position - Math.Min(scrollBar.MaxPosition, scrollBar.MinPosition))) / Math.Abs(scrollBar.MaxPosition - scrollBar.MinPosition) : 0;
 		}
 
 		public double HorizontalViewSize
