@@ -128,8 +128,13 @@ namespace IxlaRel.OpenGL.UI.Settings
         /// </summary>
         protected virtual void SetText()
         {
-            TextInput.Text = GetPositionString != null ? GetPositionString(Slider.Position) : Slider.Position.ToString("n2");
+            TextInput.Text = PositionText();
             
+        }
+
+        private string PositionText()
+        {
+            return GetPositionString != null ? GetPositionString(Slider.Position) : Slider.Position.ToString("n2");
         }
 
         private void HandlePositionChanged(object sender, EventArgs e)
@@ -141,8 +146,7 @@ namespace IxlaRel.OpenGL.UI.Settings
         private void HandleTextInputChanged(object sender, EventArgs e)
         {
             float val = 0;
-            string shown = GetPositionString != null ? GetPositionString(Slider.Position) : Slider.Position.ToString("n2");
-            bool parsed = TextInput.Text != shown && float.TryParse(TextInput.Text, out val);
+            bool parsed = TextInput.Text != PositionText() && float.TryParse(TextInput.Text, out val);
             if (parsed)
             {
                 if(val < slider.MinPosition)
