@@ -223,6 +223,28 @@ namespace Tests.IxlaRelOpenGLUI
 		}
 
 		[Fact]
+		public void AStackContainerPopsByABackButtonSetInPlaceOfItsOwn()
+		{
+			FNControl first = null;
+			fixture.With(c =>
+			{
+				var stack = new FNStackContainer(c, "stack") { Size = new Size(400, 300) };
+				stack.Push(first = Page(c, "first"), false);
+				stack.Push(Page(c, "second"), false);
+				return stack;
+			}, (c, stack) =>
+			{
+				FNButton own = stack.BackButton;
+				stack.BackButton = new FNButton(c, "back", "Back");
+				Assert.Null(own.Parent);
+				c.Draw(true);
+				CanvasFixture.Tap(c, stack.BackButton);
+				c.CompleteAllAnimations();
+				Assert.Same(first, stack.Top);
+			});
+		}
+
+		[Fact]
 		public void AStackContainerStopsPopToRootAndPopAllAtACancelledPop()
 		{
 			FNControl second = null;

@@ -996,6 +996,13 @@ namespace IxlaRel.OpenGL.UI.Controls
             }
             set
             {
+                // the new button takes the old one's place, state and tap handling in the title bar
+                titleBar.Remove(backButton);
+                backButton.Tapped -= HandleBackButtonTapped;
+                value.Visible = backButton.Visible;
+                value.Title = backButton.Title;
+                value.Tapped += HandleBackButtonTapped;
+                titleBar.Add(value);
                 backButton = value;
                 SetNeedsRefresh();
             }
