@@ -34,5 +34,34 @@ namespace Tests.IxlaRelOpenGLUI
 				Assert.True(text, "the label drew no text");
 			});
 		}
+
+		[Fact]
+		public void WrappedTextIsUnderlinedOnEachLine()
+		{
+			Bitmap[] shots = new Bitmap[2];
+			int lineHeight = 0;
+			for (int i = 0; i < 2; i++)
+				fixture.With(c =>
+				{
+					var label = FNUtils.CreateLabel(c, "label", "Hello world", FNTextAutoSize.Height, false, i == 1);
+					label.Width = 60;
+					label.Wrap = FNWrapType.Word;
+					lineHeight = label.Font.Height;
+					return label;
+				}, (c, label) =>
+				{
+					Assert.True(label.Height >= 2 * lineHeight, "the text did not wrap");
+					Bitmap shot = c.GrabScreenshot();
+					shots[i] = shot.Clone(new Rectangle(c.CanvasLocation(label), label.Size), shot.PixelFormat);
+				});
+			for (int line = 0; line < 2; line++)
+			{
+				bool underline = false;
+				for (int x = 0; x < 60 && !underline; x++)
+					for (int y = line * lineHeight; y < (line + 1) * lineHeight && !underline; y++)
+						underline = shots[0].GetPixel(x, y) != shots[1].GetPixel(x, y);
+				Assert.True(underline, "line " + line + " drew no underline");
+			}
+		}
 	}
 }

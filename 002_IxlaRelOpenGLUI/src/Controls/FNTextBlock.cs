@@ -153,6 +153,9 @@ namespace IxlaRel.OpenGL.UI.Controls
 							float x = GetGlyphsX(glyphs, index, i - index);
 							lineArrs.OffsetVertices(new PointF(x, height));
 							arrays.Add(lineArrs);
+							if (lineArrays != null) {
+								AddDecorLine(displayText.Substring(index, i - index), new PointF(x, height));
+							}
 							height += parms.Font.Height;
 							index = i;
 							width = 0;
@@ -171,10 +174,14 @@ namespace IxlaRel.OpenGL.UI.Controls
 						float x = GetGlyphsX(glyphs, index, glyphs.Count - index);
 						lineArrs.OffsetVertices(new PointF(x, height));
 						arrays.Add(lineArrs);
+						if (lineArrays != null) {
+							AddDecorLine(displayText.Substring(index), new PointF(x, height));
+						}
 						height += parms.Font.Height;
 					}
 					// Only the height follows the wrapped text; the width stays as given. The
-					// lines hold copies, so the full-text arrays are disposed below.
+					// lines hold copies and their own decorations, so the full-text arrays are
+					// disposed below.
 					Height = (int)Math.Ceiling(height > 0 ? height : parms.Font.Height);
 
 					// cleanup
@@ -423,6 +430,19 @@ namespace IxlaRel.OpenGL.UI.Controls
 				i -= 1;
 			}
 			return i;
+		}
+
+		/// <summary>
+		/// Adds the underline and strike-through of one wrapped line, as the font draws them for the line's text alone.
+		/// </summary>
+		private void AddDecorLine(string lineText, PointF location)
+		{
+			FNMultiAtlasArrays lineTextArrays = FNMultiAtlasArrays.Create(FNShader.TextShader, PrimitiveType.Triangles, 64);
+			FNArrays lineDecorArrays = FNArrays.Create(FNShader.ColorShader, PrimitiveType.Triangles, 64);
+			parms.Font.GetArrays(lineTextArrays, lineDecorArrays, lineText, parms.Enabled ? parms.TextColor : parms.DisabledTextColor);
+			lineTextArrays.Dispose();
+			lineDecorArrays.OffsetVertices(location);
+			decorArrays.Add(lineDecorArrays);
 		}
 
 		// text offset calculation methods
