@@ -24,6 +24,15 @@ namespace Tests.IxlaRelOpenGLUI
 			return page;
 		}
 
+		// a stack holding the pages, pushed without animation
+		static FNStackContainer Stack(FNCanvas c, params FNControl[] pages)
+		{
+			var stack = new FNStackContainer(c, "stack") { Size = new Size(400, 300) };
+			foreach (FNControl page in pages)
+				stack.Push(page, false);
+			return stack;
+		}
+
 		static FNTree Tree(FNCanvas c, params FNTreeNode[] nodes)
 		{
 			var tree = new FNTree(c, "tree") { Size = new Size(300, 200) };
@@ -209,9 +218,7 @@ namespace Tests.IxlaRelOpenGLUI
 			FNControl second = null;
 			fixture.With(c =>
 			{
-				var stack = new FNStackContainer(c, "stack") { Size = new Size(400, 300) };
-				stack.Push(Page(c, "first"), false);
-				stack.Push(second = Page(c, "second"), false);
+				var stack = Stack(c, Page(c, "first"), second = Page(c, "second"));
 				stack.Popping += (s, e) => e.Cancel = true;
 				return stack;
 			}, (c, stack) =>
@@ -226,13 +233,7 @@ namespace Tests.IxlaRelOpenGLUI
 		public void AStackContainerPopsByABackButtonSetInPlaceOfItsOwn()
 		{
 			FNControl first = null;
-			fixture.With(c =>
-			{
-				var stack = new FNStackContainer(c, "stack") { Size = new Size(400, 300) };
-				stack.Push(first = Page(c, "first"), false);
-				stack.Push(Page(c, "second"), false);
-				return stack;
-			}, (c, stack) =>
+			fixture.With(c => Stack(c, first = Page(c, "first"), Page(c, "second")), (c, stack) =>
 			{
 				FNButton own = stack.BackButton;
 				stack.BackButton = new FNButton(c, "back", "Back");
@@ -248,14 +249,7 @@ namespace Tests.IxlaRelOpenGLUI
 		public void AStackContainerStopsPopToRootAndPopAllAtACancelledPop()
 		{
 			FNControl second = null;
-			fixture.With(c =>
-			{
-				var stack = new FNStackContainer(c, "stack") { Size = new Size(400, 300) };
-				stack.Push(Page(c, "first"), false);
-				stack.Push(second = Page(c, "second"), false);
-				stack.Push(Page(c, "third"), false);
-				return stack;
-			}, (c, stack) =>
+			fixture.With(c => Stack(c, Page(c, "first"), second = Page(c, "second"), Page(c, "third")), (c, stack) =>
 			{
 				int pops = 0;
 				stack.Popping += (s, e) => { Assert.True(++pops < 10, "PopAll keeps retrying a cancelled pop"); e.Cancel = e.FromControl == second; };
